@@ -1,0 +1,99 @@
+using QuaviLio.SatoriReader.Mobile.Engine.DataStore;
+using QuaviLio.Meltetec.Common;
+using QuaviLio.Meltetec.Common.Import.KanshudoApiV1;
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace QuaviLio.SatoriReader.Mobile.Engine.Import
+{
+    public class KanshudoImporter
+    {
+        KanshudoApiV1Importer importer;
+
+        public KanshudoImporter()
+        {
+            this.importer = new KanshudoApiV1Importer();
+        }
+
+        /// <summary>
+        /// Loads stored preferences, then imports with them.
+        /// </summary>
+        public async Task<KanshudoImportResult> ImportAsync(string userID, SatoriReaderDataStore datastore)
+        {
+            Dictionary<string, string> preferences = await datastore.UserSettings.GetUserPreferencesAsync(userID);
+            return await ImportAsync(userID, preferences, datastore);
+        }
+
+        /// <summary>
+        /// With no API key stored, nothing is fetched and Retrieved is false. With a key but no
+        /// mastery filter, the lookup throws KeyNotFoundException; a non-numeric filter makes
+        /// Int32.Parse throw.
+        /// </summary>
+        public async Task<KanshudoImportResult> ImportAsync(string userID, Dictionary<string, string> preferences, SatoriReaderDataStore datastore)
+        {
+            if (userID == null)
+            {
+                throw new ArgumentNullException("You must specify a user ID.");
+            }
+
+            if (!preferences.ContainsKey(Constants.Preferences.KANSHUDO_PUBLIC_API_KEY))
+            {
+                return new KanshudoImportResult(false, null, null, DateTimeOffset.MinValue);
+            }
+
+            var kanshudoPublicAPIKey = preferences[Constants.Preferences.KANSHUDO_PUBLIC_API_KEY];
+            var masteryLevelString = preferences[Constants.Preferences.KANSHUDO_MASTERY_LEVEL_FILTER];
+
+            // Get the kanshudoknown
+            Task<string> apiTask = importer.GetKnownKanjiAsync(kanshudoPublicAPIKey, Int32.Parse(masteryLevelString));
+            // Starting the local read before awaiting the API call lets both run at once.
+            Task<string> performInParallel = datastore.UserSettings.GetCustomKnownKanjiAsync(userID);
+            var kanshudoKnown = await apiTask;
+
+            // Any code placed here will run in parallel with any awaited Tasks above until those are complete.
+            var otherKnown = await performInParallel;
+
+            // Get the mergedknown
+            var uniqueKanji = KanjiUtilities.GetUniqueKanji(otherKnown + kanshudoKnown);
+            var uniqueKanjiString = string.Join(null, uniqueKanji);
+
+            DateTimeOffset lastImported = DateTimeOffset.UtcNow;
+
+            // Update the user settings
+            await Task.WhenAll(
+                datastore.UserSettings.SetCustomKnownKanjiAsync(userID, uniqueKanjiString),
+                datastore.UserSettings.SetUserPreferenceAsync(userID, Constants.Preferences.KANSHUDO_WHEN_LAST_IMPORTED, lastImported.ToString("o"))
+                );
+
+            // Return
+            return new KanshudoImportResult(true, kanshudoKnown, uniqueKanjiString, lastImported);
+        }
+
+        /// <summary>
+        /// Imports only when the last import is older than the configured interval. A missing or
+        /// unparsable timestamp counts as MinValue, which always triggers an import.
+        /// </summary>
+        public async Task<KanshudoImportResult> ImportIfElapsed(string userID, SatoriReaderDataStore datastore)
+        {
+
+            if (userID == null) { throw new ArgumentNullException("You must specified a user ID."); }
+
+            Dictionary<string, string> preferences = await datastore.UserSettings.GetUserPreferencesAsync(userID);
+
+            DateTimeOffset kanshudolast = DateTimeOffset.MinValue;
+            if (preferences.ContainsKey(Constants.Preferences.KANSHUDO_WHEN_LAST_IMPORTED))
+            {
+                DateTimeOffset.TryParse(preferences[Constants.Preferences.KANSHUDO_WHEN_LAST_IMPORTED], out kanshudolast);
+            }
+
+            if (kanshudolast + TimeSpan.FromHours(Constants.Defaults.KANJI_IMPORT_INTERVAL_HOURS) < DateTimeOffset.UtcNow)
+            {
+                return await ImportAsync(userID, preferences, datastore);
+            }
+
+            // Return
+            return new KanshudoImportResult(false, null, null, kanshudolast);
+        }
+    }
+}

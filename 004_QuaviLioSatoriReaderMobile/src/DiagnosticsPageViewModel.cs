@@ -1,0 +1,33 @@
+using QuaviLio.SatoriReader.Mobile.Engine;
+using QuaviLio.SatoriReader.Mobile.Engine.Utilities;
+using QuaviLio.Meltetec.Common;
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace QuaviLio.SatoriReader.Mobile
+{
+    public class DiagnosticsPageViewModel : WebViewPageViewModel
+    {
+        SatoriReaderEngine engine;
+
+        public string TestSeriesImagePath { get; set; }
+        public bool TestSeriesImageExistsLocally { get; set; }
+
+        public DiagnosticsPageViewModel(SatoriReaderEngine engine)
+        {
+            this.engine = engine;
+        }
+
+        public override async Task InitializeAsync()
+        {
+            await base.InitializeAsync();
+
+            // Uses the 2x1 image of the first series that has one as a probe of the local image
+            // cache.
+            TestSeriesImagePath = engine.ArticleHierarchy.ArticleSeries.Where(s => s.ImageName2x1 != null).FirstOrDefault().ImageName2x1;
+            // Checks whether that image exists in the images directory on this device.
+            TestSeriesImageExistsLocally = await engine.FileManager.FileExistsAsync(TestSeriesImagePath, Constants.Directories.IMAGES_DIRECTORY_NAME);
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using QuaviLio.SatoriReader.Mobile.Engine;
+
+namespace QuaviLio.SatoriReader.Mobile
+{
+    /// <summary>
+    /// Holds the engine but adds no state to the base page model.
+    /// </summary>
+    public class ErrorInvalidPageViewModel : WebViewPageViewModel
+    {
+        SatoriReaderEngine engine;
+
+        public ErrorInvalidPageViewModel(SatoriReaderEngine engine)
+        {
+            this.engine = engine;
+        }
+    }
+}
