@@ -55,7 +55,7 @@ namespace QuaviLio.Meltetec.Common
 			return JsonConvert.DeserializeObject<LinkedDictionaryEntry>(json);
 		}
 
-		public static string ToJson(this Article article, bool indented)
+		public static string ToJson(this Article article, bool indented = true)
 		{
 			return article.ToJsonInternal(indented);
 		}
