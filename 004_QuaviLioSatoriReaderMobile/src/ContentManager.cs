@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Threading.Tasks;
 using QuaviLio.SatoriReader.Mobile.Engine;
-using QuaviLio.SatoriReader.Mobile.Engine.Database.Model;
 using QuaviLio.SatoriReader.Mobile.Razor;
 using QuaviLio.Meltetec.Common;
 using Plugin.InAppBilling;
@@ -148,12 +147,12 @@ namespace QuaviLio.SatoriReader.Mobile
 
                 // Handle redirects jumping from one page to another.
                 // Note: If the redirect loops infinitely, we'll eventually have to let it fail.
-                while (prerendered.ViewModel.RedirectPage != PageIdentifier.InvalidPage)
+                while (prerendered.ViewModel.RedirectPage != PageIdentifier.Unspecified)
                 {
                     await engine.Logger.LogInfoAsync(COMPONENT_NAME, "Redirecting to {0}.", prerendered.ViewModel.RedirectPage);
                     // Called before the next prerender replaces prerendered, so it still gets the
                     // view model that asked for the redirect.
-                    this.engine.PageHistory.RemoveOldRedirectsFromHistory(prerendered.ViewModel);
+                    NavigationManager.Main.RemoveOldRedirectsFromHistory(prerendered.ViewModel);
 
                     prerendered = await this.PrerenderWebContent(prerendered.ViewModel.RedirectPage, prerendered.ViewModel.RedirectPageParameters);
                     await prerendered.ViewModel.InitializeAsync();

@@ -3,9 +3,8 @@ using System.Globalization;
 using System.Threading.Tasks;
 
 using QuaviLio.Meltetec.Common;
-using QuaviLio.Meltetec.Common.Constants;
+using static QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 using QuaviLio.SatoriReader.Mobile.Engine;
-using QuaviLio.SatoriReader.Mobile.Engine.Services;
 
 namespace QuaviLio.SatoriReader.Mobile
 {

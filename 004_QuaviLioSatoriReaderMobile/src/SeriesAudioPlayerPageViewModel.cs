@@ -7,7 +7,6 @@ using Newtonsoft.Json;
 
 using QuaviLio.Meltetec.Common;
 using QuaviLio.SatoriReader.Mobile.Engine;
-using QuaviLio.SatoriReader.Mobile.Engine.Services;
 
 namespace QuaviLio.SatoriReader.Mobile
 {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 
 using QuaviLio.Meltetec.Common;
 using QuaviLio.SatoriReader.Mobile.Engine;
-using QuaviLio.SatoriReader.Mobile.Engine.Services;
 
 namespace QuaviLio.SatoriReader.Mobile
 {

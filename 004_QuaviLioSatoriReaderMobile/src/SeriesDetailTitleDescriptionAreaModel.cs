@@ -2,7 +2,6 @@ using NodaTime;
 
 using QuaviLio.Meltetec.Common;
 using QuaviLio.SatoriReader.Mobile.Engine;
-using QuaviLio.SatoriReader.Mobile.Engine.Services;
 
 namespace QuaviLio.SatoriReader.Mobile
 {

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 
 using QuaviLio.Meltetec.Common;
 using QuaviLio.SatoriReader.Mobile.Engine;
-using QuaviLio.SatoriReader.Mobile.Engine.Services;
 using QuaviLio.SatoriReader.Mobile.Engine.Utilities;
 
 namespace QuaviLio.SatoriReader.Mobile

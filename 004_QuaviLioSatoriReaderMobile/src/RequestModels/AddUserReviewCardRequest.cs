@@ -1,4 +1,3 @@
-using QuaviLio.SatoriReader.Common;
 using Newtonsoft.Json;
 
 namespace QuaviLio.SatoriReader.Mobile.RequestModels

@@ -1,4 +1,3 @@
-using QuaviLio.NewParsingTools.Logging;
 
 namespace QuaviLio.SatoriReader.Mobile.RequestModels
 {

@@ -1,5 +1,4 @@
 using QuaviLio.SatoriReader.Mobile.Engine;
-using QuaviLio.SatoriReader.Mobile.Engine.Managers.Specific;
 using QuaviLio.SatoriReader.Mobile.Engine.Utilities;
 using QuaviLio.Meltetec.Common;
 using QuaviLio.Meltetec.Common.Api.Models;

@@ -2,7 +2,7 @@ using QuaviLio.SatoriReader.Mobile.Engine.Import;
 using QuaviLio.SatoriReader.Mobile.Engine.Utilities;
 using QuaviLio.Meltetec.Common;
 using QuaviLio.Meltetec.Common.Api.Models;
-using QuaviLio.Meltetec.Common.Constants;
+using static QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

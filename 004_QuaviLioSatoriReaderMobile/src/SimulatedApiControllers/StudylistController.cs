@@ -9,7 +9,7 @@ using QuaviLio.SatoriReader.Mobile.Engine.Utilities;
 using QuaviLio.SatoriReader.Mobile.RequestModels;
 using QuaviLio.Meltetec.Common;
 using QuaviLio.Meltetec.Common.Api.Models;
-using QuaviLio.Meltetec.Common.Constants;
+using static QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 using Newtonsoft.Json;
 using Constants = QuaviLio.Meltetec.Common.Constants;
 using UtilityConstants = QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;

@@ -1,4 +1,3 @@
-using QuaviLio.NewParsingTools.Logging;
 using QuaviLio.Meltetec.Common;
 using QuaviLio.Meltetec.Common.Api.Models;
 using QuaviLio.Meltetec.Common.Payments;

@@ -1,5 +1,4 @@
 using QuaviLio.Meltetec.Common.Api.Models;
-using QuaviLio.Meltetec.Common.EdgeLookup.Jotoba.Models.WebApiModels;
 using System;
 using System.Threading.Tasks;
 

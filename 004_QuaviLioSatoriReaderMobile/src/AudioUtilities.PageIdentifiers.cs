@@ -1,0 +1,21 @@
+namespace QuaviLio.SatoriReader.Mobile
+{
+    public static partial class AudioUtilities
+    {
+        /// <summary>
+        /// The pages that play whole articles.
+        /// </summary>
+        public static bool PageIdentifierIsAnyArticlePlayer(PageIdentifier page)
+        {
+            return page == PageIdentifier.Article;
+        }
+
+        /// <summary>
+        /// The pages that play sentence clips one after another.
+        /// </summary>
+        public static bool PageIdentifierIsAnyClipPlayer(PageIdentifier page)
+        {
+            return page == PageIdentifier.SeriesAudioPlayer;
+        }
+    }
+}
