@@ -20,6 +20,15 @@ namespace QuaviLio.Meltetec.Common
         }
 
         /// <summary>
+        /// The kanji of a named set, as one string.
+        /// </summary>
+        public static string GetKanjiByNamedSet(KanjiNamedSet set)
+        {
+            // The named sets need a data file that is not written yet.
+            throw new System.NotImplementedException("The kanji of the named sets are not available yet.");
+        }
+
+        /// <summary>
         /// How much of the word's kanji is in knownKanji: All, Some or None, and NotApplicable
         /// when the word has no kanji.
         /// </summary>

@@ -147,7 +147,11 @@ namespace QuaviLio.Meltetec.Common
     {
         Unspecified = 0,
         Started = 1,
-        Completed = 2
+        Completed = 2,
+        /// <summary>
+        /// Opened on this device but not yet started.
+        /// </summary>
+        ViewedLocally = 3
     }
 
     /// <summary>

@@ -1,10 +1,6 @@
 using QuaviLio.DataSyncFramework;
-using QuaviLio.DataSyncFramework.Authentication;
-using QuaviLio.SatoriReader.Mobile.Engine.Core;
 using QuaviLio.SatoriReader.Mobile.Engine.DataStore.SQLite;
 using QuaviLio.SatoriReader.Mobile.Engine.DataStore.SQLite.Entities;
-using QuaviLio.SatoriReader.Mobile.Engine.Networking.SatoriReaderResources;
-using QuaviLio.SatoriReader.Mobile.Engine.Networking.WebApiProxy;
 using QuaviLio.Meltetec.Common;
 using Newtonsoft.Json;
 using System;
@@ -48,10 +44,10 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                     var key = new UserReviewCardUserSetKey(upstream.UserID, upstream.UserSetKey);
 
                     // Any exception from the store, including one thrown mid-insert after some
-                    // rows were written, is swallowed and reported as ApplyFailed.
+                    // rows were written, is swallowed and reported as Error.
                     try
                     {
-                        if (change.Operation == DataSyncOperation.Insert)
+                        if (change.Operation == DataSyncOperation.Create)
                         {
                             var cardsFromServer = await dataStoreUserReviewCards.GetUserReviewCardEntityAsync(key, upstream.CardID);
                             // A card with this ID already exists locally, so the insert is
@@ -59,7 +55,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                             // card.
                             if (cardsFromServer != null)
                             {
-                                return DataSyncOperation.ApplyFailed;
+                                return DataSyncOperation.Error;
                             }
                             else
                             {
@@ -80,29 +76,29 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                                 if (exactDuplicate != null)
                                 {
                                     //Remove the card that we're going to obsolete.
-                                    await dataStoreUserReviewCards.DeleteUserReviewCardEntitiesAsync(key, exactDuplicate.CardID, isHardDelete: false);
+                                    await dataStoreUserReviewCards.DeleteUserReviewCardEntitiesAsync(key, exactDuplicate.CardID, notifySyncSystem: false);
                                 }
 
-                                return DataSyncOperation.Insert;
+                                return DataSyncOperation.Create;
                             }
                         }
                         else if (change.Operation == DataSyncOperation.Delete)
                         {
                             // Deleting a card that is not present still reports Delete; existence
                             // is not checked here.
-                            await dataStoreUserReviewCards.DeleteUserReviewCardEntitiesAsync(key, upstream.CardID, isHardDelete: false);
+                            await dataStoreUserReviewCards.DeleteUserReviewCardEntitiesAsync(key, upstream.CardID, notifySyncSystem: false);
                             return DataSyncOperation.Delete;
                         }
 
                     }
                     catch
                     {
-                        //We'll catch the failure and return the ApplyFailed result below.
+                        //We'll catch the failure and return the Error result below.
                     }
 
-                    // Reached on any failure, and also for operations other than Insert and Delete
+                    // Reached on any failure, and also for operations other than Create and Delete
                     // (for example Update), which this item never applies.
-                    return DataSyncOperation.ApplyFailed;
+                    return DataSyncOperation.Error;
                 }
 
                 public override async Task ImportAsync(IEnumerable<DataSyncChange> changes)
@@ -126,19 +122,15 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                     await dataStoreUserReviewCards.DeleteAllUserReviewCardData(userID);
                 }
 
-                /// <summary>
-                /// Hides the base method rather than overriding it, so the stripping below only
-                /// runs when called through this type.
-                /// </summary>
-                public async Task NotifyChangeAsync<T>(string userID, T item, DataSyncOperation operation) where T : UserReviewCard
+                public override async Task NotifyChangeAsync<T>(string userID, T item, DataSyncOperation operation)
                 {
                     //Remove the personal info from the request.
                     if (operation == DataSyncOperation.Delete)
                     {
                         // Deleting needs only the identifying fields, so the card text is cleared
                         // before it is sent. This changes the caller's object in place.
-                        item.Definition = null;
-                        item.Expression = null;
+                        (item as UserReviewCard).Definition = null;
+                        (item as UserReviewCard).Expression = null;
                     }
 
                     await base.NotifyChangeAsync(userID, item, operation);
@@ -366,7 +358,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                 try
                 {
                     var entity = await this.AddFavoriteSeriesEntityAsync(userID, seriesCode);
-                    await datastore.syncItemProvider.GetSyncItem<UserFavoriteSeries>().NotifyChangeAsync(userID, entity.ToUserFavoriteSeries(), DataSyncOperation.Insert);
+                    await datastore.syncItemProvider.GetSyncItem<UserFavoriteSeries>().NotifyChangeAsync(userID, entity.ToUserFavoriteSeries(), DataSyncOperation.Create);
                 }
                 catch (Exception ex)
                 {
@@ -378,7 +370,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
             {
                 var entity = await this.GetUserFavoriteSeriesEntityAsync(userID, seriesCode);
                 // Adding a series that is already a favourite writes nothing, yet the caller still
-                // sends an Insert notification for it.
+                // sends a Create notification for it.
                 if (entity == null)
                 {
 

@@ -13,9 +13,6 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
     {
         public partial class SatoriReaderDataStoreUserReviewCards
         {
-            private SatoriReaderDataStore datastore;
-            private ILogger logger;
-
             /// <summary>
             /// This prefix tags every log entry written by this class.
             /// </summary>
@@ -153,13 +150,13 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                 // every card of the sense.
                 cards.AddRange(newlyCreatedCards);
 
-                // One Add notification is sent per newly created card. If every direction already
+                // One Create notification is sent per newly created card. If every direction already
                 // had a card, nothing is sent.
                 ISyncItem cardSyncItem = datastore.syncItemProvider.GetSyncItem<UserReviewCard>();
 
                 foreach (var card in newlyCreatedCards)
                 {
-                    await cardSyncItem.NotifyChangeAsync<UserReviewCard>(userID, card.ToUserReviewCard(), DataSyncOperation.Add).ConfigureAwait(false);
+                    await cardSyncItem.NotifyChangeAsync<UserReviewCard>(userID, card.ToUserReviewCard(), DataSyncOperation.Create).ConfigureAwait(false);
                 }
 
                 ISyncItem statisticsSyncItem = datastore.syncItemProvider.GetSyncItem<UserReviewCardStatistics>();
@@ -167,7 +164,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                 // Statistics notifications are sent only after all card notifications.
                 foreach (var statisticsItem in newlyCreatedStatisticsItems)
                 {
-                    await statisticsSyncItem.NotifyChangeAsync<UserReviewCardStatistics>(userID, statisticsItem.ToUserReviewCardStatistics(), DataSyncOperation.Add).ConfigureAwait(false);
+                    await statisticsSyncItem.NotifyChangeAsync<UserReviewCardStatistics>(userID, statisticsItem.ToUserReviewCardStatistics(), DataSyncOperation.Create).ConfigureAwait(false);
                 }
 
                 List<Task<UserReviewCardContextEntity>> reviewCardContextEntityTasks = new List<Task<UserReviewCardContextEntity>>();
@@ -185,7 +182,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
                 foreach (var context in contextEntities)
                 {
-                    await contextSyncItem.NotifyChangeAsync(userID, context.ToUserReviewCardContext(), DataSyncOperation.Add).ConfigureAwait(false);
+                    await contextSyncItem.NotifyChangeAsync(userID, context.ToUserReviewCardContext(), DataSyncOperation.Create).ConfigureAwait(false);
                 }
             }
 
@@ -210,7 +207,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                     totalCorrectGreaterThanOrEqualTo, totalCorrectLessThanOrEqualTo,
                     totalIncorrectGreaterThanOrEqualTo, totalIncorrectLessThanOrEqualTo,
                     limitToCardsWithAtLeastOneResponse,
-                    UserReviewCardSortOrder.Chronological, 0, int.MaxValue).ConfigureAwait(false)).Count;
+                    UserReviewCardSortOrder.None, 0, int.MaxValue).ConfigureAwait(false)).Count;
             }
 
             public async Task<List<UserReviewCardCombined>> GetUserReviewCardsAsync(string userID

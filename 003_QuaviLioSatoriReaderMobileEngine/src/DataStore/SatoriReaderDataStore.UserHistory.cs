@@ -41,7 +41,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 			}
 
 			/// <summary>
-			/// Records a local view and queues it for upload. A missing status row counts as None
+			/// Records a local view and queues it for upload. A missing status row counts as Unspecified
 			/// and is promoted to ViewedLocally before the view is written, so the view caches the
 			/// promoted state.
 			/// </summary>
@@ -49,7 +49,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 			{
 				var status = await GetUserArticleStatusEntityAsync(userID, code).ConfigureAwait(false);
 				var readState = (ArticleReadState)(status?.ReadState ?? 0);
-				if (readState == ArticleReadState.None)
+				if (readState == ArticleReadState.Unspecified)
 				{
 					// Mark article as 'has been in library' because it has now been viewed.
 					readState = ArticleReadState.ViewedLocally;
@@ -107,7 +107,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 			}
 
 			/// <summary>
-			/// A readState of None (0) means no state filter, and a limit of 0 or less means no
+			/// A readState of Unspecified (0) means no state filter, and a limit of 0 or less means no
 			/// LIMIT. Results are newest first. Only userID is bound as a parameter; the other
 			/// values are integers formatted into the SQL.
 			/// </summary>
@@ -270,7 +270,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 			}
 
 			/// <summary>
-			/// New statuses start with zero ratings and ViewedLocally, not None, so a status
+			/// New statuses start with zero ratings and ViewedLocally, not Unspecified, so a status
 			/// created by an update counts as viewed.
 			/// </summary>
 			UserArticleStatusEntity GetDefaultUserArticleStatusEntity(string userID, string articleCode)
@@ -384,8 +384,8 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 				}
 
 				/// <summary>
-				/// Only Insert and Update are applied; any other operation, or a parse or store
-				/// error, is reported as Failed.
+				/// Only Create and Update are applied; any other operation, or a parse or store
+				/// error, is reported as Error.
 				/// </summary>
 				public override async Task<DataSyncOperation> ApplyChangeAsync(DataSyncChange change)
 				{
@@ -393,11 +393,11 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
 					try
 					{
-						if (change.Operation == DataSyncOperation.Insert ||
+						if (change.Operation == DataSyncOperation.Create ||
 							change.Operation == DataSyncOperation.Update)
 						{
 							// Uses the same "yyyy-MM-dd" rule as the import; a bad date lands in
-							// the catch block and yields Failed.
+							// the catch block and yields Error.
 							var d = DateTime.ParseExact(v.ActivityWhenLocal, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
 							await dataStoreUserSettings.SetUserActivityScoreEntityAsync(change.UserID, d, v.Score);
 
@@ -408,7 +408,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 					{
 					}
 
-					return DataSyncOperation.Failed;
+					return DataSyncOperation.Error;
 				}
 
 				public override async Task ImportAsync(IEnumerable<DataSyncChange> changes)
@@ -464,7 +464,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
 					try
 					{
-						if (change.Operation == DataSyncOperation.Insert ||
+						if (change.Operation == DataSyncOperation.Create ||
 							change.Operation == DataSyncOperation.Update)
 						{
 							await dataStoreUserHistory.UpdateUserArticleStatusEntityAsync(change.UserID,
@@ -480,7 +480,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 					{
 					}
 
-					return DataSyncOperation.Failed;
+					return DataSyncOperation.Error;
 				}
 
 				public override async Task ImportAsync(IEnumerable<DataSyncChange> changes)
@@ -524,7 +524,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 				}
 
 				/// <summary>
-				/// Reports Insert even when an existing view row was overwritten.
+				/// Reports Create even when an existing view row was overwritten.
 				/// </summary>
 				public override async Task<DataSyncOperation> ApplyChangeAsync(DataSyncChange change)
 				{
@@ -532,18 +532,18 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
 					try
 					{
-						if (change.Operation == DataSyncOperation.Insert ||
+						if (change.Operation == DataSyncOperation.Create ||
 							change.Operation == DataSyncOperation.Update)
 						{
 							await dataStoreUserSettings.AddUserArticleViewEntityAsync(change.UserID, v.Code, v.WhenViewed, v.ReadState);
-							return DataSyncOperation.Insert;
+							return DataSyncOperation.Create;
 						}
 					}
 					catch
 					{
 					}
 
-					return DataSyncOperation.Failed;
+					return DataSyncOperation.Error;
 				}
 
 				public override async Task ImportAsync(IEnumerable<DataSyncChange> changes)

@@ -9,7 +9,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
     using QuaviLio.SatoriReader.Mobile.Engine.DataStore.SQLite.Entities;
     using QuaviLio.SatoriReader.Mobile.Engine.Utilities;
     using QuaviLio.Meltetec.Common;
-    using QuaviLio.Meltetec.Common.Constants;
+    using static QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 
     /// <summary>
     /// Contains logic for interacting with user review cards within the Satori Reader data store.
@@ -163,7 +163,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
                 // Notify the user action to the data sync framework
                 await this.datastore.syncItemProvider.GetSyncItem<UserReviewCardStatistics>()
-                    .NotifyChangeAsync(userID, newStats.ToUserReviewCardStatistics());
+                    .NotifyChangeAsync(userID, newStats.ToUserReviewCardStatistics(), DataSyncFramework.DataSyncOperation.Update);
             }
 
             /// <summary>

@@ -13,8 +13,6 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 	{
 		public partial class SatoriReaderDataStoreUserReviewCards
 		{
-			private static readonly string COMPONENT_NAME = "DataStore.UserReviewCards";
-
 			private class UserReviewCardContextSyncItem : ReplicaSyncItem
 			{
 				private SatoriReaderDataStoreUserReviewCards dataStoreUserReviewCards;
@@ -60,14 +58,14 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 						}
 						else if (change.Operation == DataSyncOperation.Delete)
 						{
-							return DataSyncOperation.Skip;
+							return DataSyncOperation.Ignore;
 						}
 					}
 					catch
 					{
 					}
 
-					return DataSyncOperation.Skip;
+					return DataSyncOperation.Ignore;
 				}
 
 				public override async Task ImportAsync(IEnumerable<DataSyncChange> changes)
@@ -150,19 +148,19 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 							}
 							else
 							{
-								return DataSyncOperation.Skip;
+								return DataSyncOperation.Ignore;
 							}
 						}
 						else if (change.Operation == DataSyncOperation.Delete)
 						{
-							return DataSyncOperation.Skip;
+							return DataSyncOperation.Ignore;
 						}
 					}
 					catch
 					{
 					}
 
-					return DataSyncOperation.Skip;
+					return DataSyncOperation.Ignore;
 				}
 
 				public override async Task ImportAsync(IEnumerable<DataSyncChange> changes)
@@ -273,23 +271,23 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 						sorted = unsorted.OrderBy(i => this.random.Next());
 						break;
 					
-					case UserReviewCardSortOrder.NextDueDateFirst:
+					case UserReviewCardSortOrder.WhenDueAscending:
 						sorted = unsorted.OrderBy(i => i.NextDueDate);
 						break;
 
-					case UserReviewCardSortOrder.NextDueDateLast:
+					case UserReviewCardSortOrder.WhenDueDescending:
 						sorted = unsorted.OrderByDescending(i => i.NextDueDate);
 						break;
 
-					case UserReviewCardSortOrder.ConsecutiveCorrectFirst:
+					case UserReviewCardSortOrder.ConsecutiveCorrectAscending:
 						sorted = unsorted.OrderBy(i => i.ConsecutiveCorrect);
 						break;
 
-					case UserReviewCardSortOrder.ConsecutiveCorrectLast:
+					case UserReviewCardSortOrder.ConsecutiveCorrectDescending:
 						sorted = unsorted.OrderByDescending(i => i.ConsecutiveCorrect);
 						break;
 
-					case UserReviewCardSortOrder.Unsorted:
+					case UserReviewCardSortOrder.None:
 					// Unknown sort values fall back to the store's returned order.
 					default:
 						sorted = unsorted;

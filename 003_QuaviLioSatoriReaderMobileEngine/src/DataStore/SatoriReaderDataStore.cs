@@ -186,7 +186,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
             /// <summary>
             /// Returns null when no sentence matches the article, sentence and checksum.
             /// </summary>
-            public async Task<ArticleSentence> GetArticleSentenceAsync(string articleCode, string sentenceID, string checksum)
+            public async Task<ArticleSentence> GetArticleSentenceAsync(string articleCode, string sentenceID, string checksum = null)
             {
                 return (await GetArticleSentenceEntityAsync(articleCode, sentenceID, checksum))?.ToArticleSentence();
             }
@@ -454,7 +454,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                     };
                     // Sends the increment, not the new total, so other devices add the amount to
                     // their own totals for that day.
-                    await syncItem.NotifyChangeAsync(userID, model, DataSyncOperation.Insert);
+                    await syncItem.NotifyChangeAsync(userID, model, DataSyncOperation.Create);
                 }
                 catch (Exception e)
                 {

@@ -76,7 +76,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
                     // Add the changes to our sync provider
                     await datastore.syncItemProvider.GetSyncItem<UserArticleInstanceBookmark>().NotifyChangeAsync(
-                        userID, entity.ToUserArticleInstanceBookmark(), DataSyncOperation.Add);
+                        userID, entity.ToUserArticleInstanceBookmark(), DataSyncOperation.Create);
                 }
                 catch (Exception ex)
                 {
@@ -213,13 +213,13 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
                     try
                     {
-                        // Add and Update are handled the same way, and both report Add, because
+                        // Create and Update are handled the same way, and both report Create, because
                         // storing a bookmark is an upsert either way.
-                        if (change.Operation == DataSyncOperation.Add || change.Operation == DataSyncOperation.Update)
+                        if (change.Operation == DataSyncOperation.Create || change.Operation == DataSyncOperation.Update)
                         {
                             await dataStoreUserSettings.AddArticleInstanceBookmarkEntityAsync(change.UserID, item.ArticleCode, item.WhenBookmarked);
 
-                            return DataSyncOperation.Add;
+                            return DataSyncOperation.Create;
                         }
                         else if (change.Operation == DataSyncOperation.Delete)
                         {
@@ -287,11 +287,11 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                     {
                         // Custom known kanji are only set, never deleted. A Delete change
                         // therefore falls through and returns Error.
-                        if (change.Operation == DataSyncOperation.Add || change.Operation == DataSyncOperation.Update)
+                        if (change.Operation == DataSyncOperation.Create || change.Operation == DataSyncOperation.Update)
                         {
                             await dataStoreUserSettings.SetCustomKnownKanjiAsyncEntity(change.UserID, item.KnownKanji);
 
-                            // Add and Update both report Update, because the kanji set for a user
+                            // Create and Update both report Update, because the kanji set for a user
                             // is overwritten rather than added to.
                             return DataSyncOperation.Update;
                         }
@@ -349,12 +349,12 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
                     try
                     {
-                        // Add and Update both store the favourite and report Add.
-                        if (change.Operation == DataSyncOperation.Add || change.Operation == DataSyncOperation.Update)
+                        // Create and Update both store the favourite and report Create.
+                        if (change.Operation == DataSyncOperation.Create || change.Operation == DataSyncOperation.Update)
                         {
                             await dataStoreUserSettings.AddFavoriteSeriesEntityAsync(change.UserID, item.SeriesCode);
 
-                            return DataSyncOperation.Add;
+                            return DataSyncOperation.Create;
                         }
                         else if (change.Operation == DataSyncOperation.Delete)
                         {
@@ -369,7 +369,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                         return DataSyncOperation.Error;
                     }
 
-                    // Operations other than Add, Update and Delete are reported as Error.
+                    // Operations other than Create, Update and Delete are reported as Error.
                     return DataSyncOperation.Error;
                 }
 
@@ -419,7 +419,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                     try
                     {
                         // Preferences are only set, never deleted. A Delete change returns Error.
-                        if (change.Operation == DataSyncOperation.Add || change.Operation == DataSyncOperation.Update)
+                        if (change.Operation == DataSyncOperation.Create || change.Operation == DataSyncOperation.Update)
                         {
                             await dataStoreUserSettings.SetUserPreferenceEntityAsync(change.UserID, item.PreferenceName, item.PreferenceValue);
 

@@ -44,7 +44,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataSync
                 dataSyncDataStoreDirectory,
                 dataStoreFileName);
 
-            var dataSyncManager = new SatoriReaderDataSyncManager(dataStore, syncItemProvider, DataStoreType.Client);
+            var dataSyncManager = new SatoriReaderDataSyncManager(dataStore, syncItemProvider, DataStoreType.Replica);
             dataSyncManager.logger = logger;
 
             return dataSyncManager;
@@ -81,7 +81,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataSync
 
         /// <summary>
         /// Tries an incremental sync first. If the server rejects it with
-        /// NewTimestampLowerThanExisting, a full sync is run only when performFullSyncIfRequired
+        /// FullSyncRequired, a full sync is run only when performFullSyncIfRequired
         /// allows it. The two passes each take the semaphore separately, so another sync can run
         /// between them.
         /// </summary>
@@ -95,13 +95,13 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataSync
                 DataSyncType.Incremental,
                 progress);
 
-            if (result == DataSyncResult.NewTimestampLowerThanExisting)
+            if (result == DataSyncResult.FullSyncRequired)
             {
                 if (performFullSyncIfRequired == false)
                 {
                     // Incremental sync is pointless because it can't work on this
                     // device and we don't perform full syncs, so just return.
-                    return DataSyncResult.NewTimestampLowerThanExisting;
+                    return DataSyncResult.FullSyncRequired;
                 }
 
                 return await this.PerformClientToServerSync(
@@ -189,9 +189,9 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataSync
                         result.ChangesForReplica?.Count() ?? 0,
                         result.HasMore);
 
-                    // Returning NewTimestampLowerThanExisting unchanged lets the public overload
+                    // Returning FullSyncRequired unchanged lets the public overload
                     // detect it and retry with a full sync.
-                    if ((result.Result == DataSyncResult.NewTimestampLowerThanExisting)
+                    if ((result.Result == DataSyncResult.FullSyncRequired)
                         || (result.Result == DataSyncResult.Error))
                     {
                         progress.Report(
@@ -232,7 +232,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataSync
 
                     await this.logger.LogInfoAsync(COMPONENT_NAME, "Synchronization complete.");
 
-                    return DataSyncResult.Success;
+                    return DataSyncResult.OK;
                 }
             }
             catch (Exception ex)

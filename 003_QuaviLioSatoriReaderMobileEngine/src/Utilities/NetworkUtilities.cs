@@ -19,6 +19,11 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.Utilities
         private static HttpClient client = new HttpClient();
         private static readonly string SESSION_TOKEN_HEADER_NAME = "Satori-Reader-Session-Token";
         private static readonly string SATORI_READER_URL_PREFIX = "https://www.reading-service.example";
+        /// <summary>
+        /// Environment variable that, when set, replaces SATORI_READER_URL_PREFIX (for example
+        /// http://127.0.0.1:5000 for a local server).
+        /// </summary>
+        private static readonly string SATORI_READER_URL_PREFIX_VARIABLE = "SATORI_SERVER_URL_PREFIX";
 
         /// <summary>
         /// Example: "/api/foo" gives the prefix plus "/api/foo". A path without a leading slash
@@ -27,7 +32,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.Utilities
         public static string GetFullyQualifiedSatoriReaderUrl(string serverPath)
         {
             if (!serverPath.StartsWith("/")) { throw new Exception("The server path must start with \"/\". Ex: /api/foobar"); }
-            return SATORI_READER_URL_PREFIX + serverPath;
+            return (Environment.GetEnvironmentVariable(SATORI_READER_URL_PREFIX_VARIABLE) ?? SATORI_READER_URL_PREFIX) + serverPath;
         }
 
         public static async Task<byte[]> DownloadFileAsync(string url, string sessionToken)

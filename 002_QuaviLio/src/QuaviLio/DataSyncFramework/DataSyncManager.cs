@@ -80,8 +80,8 @@ namespace QuaviLio.DataSyncFramework {
         // applies a change, all of the replicas have to be informed of that change, so that they, too, can stash the
         // master's change locally for later synchronization.
         private async Task ISyncItem_ApplicationDataChanged(string userID, ISyncItem syncItem, object item, DataSyncOperation operation, DateTimeOffset whenOccurred, int order) {
-            // The handler is async but the event does not wait for it, so the application is not
-            // held up while the change is stored.
+            // The handler is async; a SyncItem that awaits the event (ReplicaSyncItem) returns from
+            // NotifyChangeAsync only once the change is stored.
             await this.AddChangeAsync(userID, syncItem, item, operation, whenOccurred, order);
         }
 
@@ -132,7 +132,7 @@ namespace QuaviLio.DataSyncFramework {
             };
 
             // First commit the change to the datastore for incremental synchronization later.
-            await datastore.AddChangeAsync(change, overwriteLocalSyncTime: true);
+            await datastore.AddChangeAsync(change, invalidateSupersededChanges: true);
             // Fired after the datastore write, so listeners only see changes that were persisted.
             if (ChangeAdded != null) {
                 ChangeAdded(change, this);
@@ -499,7 +499,7 @@ namespace QuaviLio.DataSyncFramework {
 
                         // Stored with the operation that was actually applied, and as the accepted
                         // change used by later incremental pages for other replicas.
-                        await datastore.AddChangeAsync(change, overwriteLocalSyncTime: true);
+                        await datastore.AddChangeAsync(change, invalidateSupersededChanges: true);
                     }
                 }
             }

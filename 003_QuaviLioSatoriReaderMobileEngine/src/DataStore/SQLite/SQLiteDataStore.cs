@@ -160,7 +160,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore.SQLite
         /// <param name="entities"></param>
         /// <param name="fallbackToIndividualInsertOrReplace">set to <code>true</code> if one of the object of teh collection fails to insert to fallback on inserting individually - we don't do this by default was there were concerns about performance as each insert itself is an expensive operation.</param>
         /// <returns>The number of rows added to the table</returns>
-        protected async Task<int> InsertAllAsync<T>(IEnumerable<T> entities, bool fallbackToIndividualInsertOrReplace) where T : SQLiteEntity
+        protected async Task<int> InsertAllAsync<T>(IEnumerable<T> entities, bool fallbackToIndividualInsertOrReplace = false) where T : SQLiteEntity
         {
             // All rows are inserted in one transaction, so a failure rolls back the whole batch
             // before any fallback starts.
@@ -255,8 +255,8 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore.SQLite
         protected async Task RenameTableAsync(string oldName, string newName, bool throwExceptionIfNotExists)
         {
             // Checks sqlite_master first so a missing table can be ignored or reported, depending
-            // on the flag.
-            if ((await this.connection.QueryAsync<object>("SELECT * FROM sqlite_master WHERE type = 'table' AND tbl_name = ?;", oldName)).Count == 0)
+            // on the flag. Only the rows are counted, so the first column is read as a scalar.
+            if ((await this.connection.QueryScalarsAsync<string>("SELECT * FROM sqlite_master WHERE type = 'table' AND tbl_name = ?;", oldName)).Count == 0)
             {
                 if (throwExceptionIfNotExists)
                 {

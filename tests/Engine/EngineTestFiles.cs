@@ -1,0 +1,48 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using QuaviLio.DataSyncFramework;
+using QuaviLio.SatoriReader.Mobile.Engine;
+using QuaviLio.SatoriReader.Mobile.Engine.DataStore;
+using QuaviLio.SatoriReader.Mobile.Engine.DataSync;
+
+namespace QuaviLio.Tests.Engine
+{
+    /// <summary>
+    /// A file manager over a fresh temp folder, one subfolder per storage type.
+    /// </summary>
+    public class TempFileManager : SimpleFileManagerBase
+    {
+        public string Root { get; } = Path.Combine(Path.GetTempPath(), "satori-tests-" + Guid.NewGuid().ToString("N"));
+
+        public override string GetLocalStoragePath(SimpleFileManagerStorageType type)
+        {
+            var path = Path.Combine(this.Root, type.ToString());
+            Directory.CreateDirectory(path);
+            return path;
+        }
+    }
+
+    /// <summary>
+    /// The data store and the data sync manager on files in a temp folder, sharing one
+    /// SyncItemProvider as SatoriReaderEngine.CreateAsync builds them.
+    /// </summary>
+    public class DataSyncFixture
+    {
+        public SatoriReaderDataStore DataStore { get; private set; }
+        public SatoriReaderDataSyncManager DataSyncManager { get; private set; }
+
+        public static async Task<DataSyncFixture> CreateAsync()
+        {
+            var fileManager = new TempFileManager();
+            var logger = new SimpleFileLogger(fileManager);
+            var folder = fileManager.GetLocalStoragePath(SimpleFileManagerStorageType.Persistent);
+            var syncItemProvider = new SyncItemProvider();
+            return new DataSyncFixture
+            {
+                DataStore = await SatoriReaderDataStore.CreateAsync(folder, "SatoriReaderDataStore", syncItemProvider, logger),
+                DataSyncManager = await SatoriReaderDataSyncManager.CreateAsync(folder, "DataSyncDataStore", syncItemProvider, logger)
+            };
+        }
+    }
+}
