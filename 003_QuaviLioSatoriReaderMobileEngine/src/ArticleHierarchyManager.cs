@@ -1,4 +1,5 @@
 using QuaviLio.SatoriReader.Mobile.Engine.Utilities;
+using Constants = QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 using QuaviLio.Meltetec.Common;
 using QuaviLio.Meltetec.Common.Api.Models;
 using Newtonsoft.Json;
@@ -146,9 +147,9 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
                 // Retrieval is forced when there is no local file. Otherwise an "unchanged" reply
                 // would leave nothing to load.
                 GetWebResourceResult getWebResourceResponse = await CacheableWebResource.GetCacheableWebResourceAsync(
-                    cacheable: null,
+                    userID: null,
                     url: url,
-                    forceRetrieval: !hierarchyFileExists,
+                    force: !hierarchyFileExists,
                     datastore: this.datastore);
 
                 if (getWebResourceResponse.Result == GetWebResourceResultType.DoesNotExist || getWebResourceResponse.Result == GetWebResourceResultType.Error)
@@ -278,7 +279,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
             return null;
         }
 
-        public async Task<ArticleInstance> GetArticleInstanceAsync(string code, bool includeContent)
+        public async Task<ArticleInstance> GetArticleInstanceAsync(string code, bool includeContent = false)
         {
             return await GetArticleInstanceAsync(code, includeContent, false, false, null);
         }
@@ -835,7 +836,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
 
             // Access is checked first. An inaccessible instance is NotAllowed under every setting,
             // so its audio and content are deleted at cleanup.
-            bool isAccessible = instance.IsAccessibleForUser(options.Session);
+            bool isAccessible = ArticleVisibilityExtensionMethodsMobile.IsAccessibleForUser(instance, options.Session);
 
             if (options.DeviceDownloadSetting == DeviceDownloadSetting.FavoritesAndBookmarks)
             {

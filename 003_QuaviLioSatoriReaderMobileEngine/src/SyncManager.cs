@@ -4,7 +4,6 @@ using QuaviLio.Meltetec.Common.Api.Models;
 using QuaviLio.SatoriReader.Mobile.Engine.DataStore;
 using QuaviLio.SatoriReader.Mobile.Engine.DataSync;
 using QuaviLio.SatoriReader.Mobile.Engine.Import;
-using QuaviLio.SatoriReader.Mobile.Engine.Logging;
 using QuaviLio.SatoriReader.Mobile.Engine.Utilities;
 using Constants = QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 using Newtonsoft.Json;
@@ -521,7 +520,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
                 }
                 else if (articleHierarchySyncResult.Type == ArticleHierarchySynchronizationResultType.OtherError)
                 {
-                    if (await articleHierarchyManager.InitializeFromLocalAsync() == ArticleHierarchyInitResult.OK_LibraryInitialized)
+                    if (await articleHierarchyManager.InitializeFromLocalAsync() == ArticleHierarchyManager.InitializationResultType.Success)
                     {
                         await logger.LogInfoAsync(COMPONENT_NAME, "Sync failed for another reason, but loading hierarchy from local succeeded.");
                         return SyncStepResult.OK;

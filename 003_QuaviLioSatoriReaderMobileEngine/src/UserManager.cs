@@ -1,5 +1,6 @@
 using QuaviLio.Auth;
 using QuaviLio.SatoriReader.Mobile.Engine.Utilities;
+using Constants = QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 using QuaviLio.Meltetec.Common;
 using QuaviLio.Meltetec.Common.Api.Models;
 using Newtonsoft.Json;
@@ -354,7 +355,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
             {
                 // No token is sent, because the verification token in the request stands in for a
                 // session.
-                var apiResult = JsonConvert.DeserializeObject<WebApiResult<UserSession>>(await NetworkUtilities.ApiPostAsync(this.GetEmailAddressVerificationsApiEndpointUrl(), req));
+                var apiResult = JsonConvert.DeserializeObject<WebApiResult<UserSession>>(await NetworkUtilities.ApiPostAsync(this.GetEmailAddressVerificationsApiEndpointUrl(), req, null));
 
                 // A session is adopted only when the call succeeds and also returns one; success
                 // without a session leaves the current state unchanged.

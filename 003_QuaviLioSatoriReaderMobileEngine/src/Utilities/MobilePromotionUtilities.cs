@@ -31,13 +31,13 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.Utilities
             switch (platform)
             {
                 case Platform.iOS:
-                    dataplatform = PromotionPlatform.MobileIOS;
+                    dataplatform = PromotionPlatform.iOS;
                     break;
                 case Platform.Android:
-                    dataplatform = PromotionPlatform.MobileAndroid;
+                    dataplatform = PromotionPlatform.Android;
                     break;
                 default:
-                    dataplatform = PromotionPlatform.MobileAndroid;
+                    dataplatform = PromotionPlatform.Android;
                     break;
 
             }
