@@ -3,11 +3,6 @@ namespace QuaviLio.SatoriReader.Mobile.Razor {
     using System.Linq;
     using System.Net.Http;
     using QuaviLio.Meltetec.Common;
-    using QuaviLio.SatoriReader.Common.Enums;
-    using QuaviLio.SatoriReader.Common.Extensions;
-    using QuaviLio.SatoriReader.Common.Structures;
-    using QuaviLio.SatoriReader.Common.PaymentProviders;
-    using QuaviLio.SatoriReader.Common.PaymentProviders.Stripe;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("RazorTemplatePreprocessor", "17.2.0.177")]
     public class Account : RazorBase {

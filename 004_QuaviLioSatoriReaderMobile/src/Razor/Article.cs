@@ -14,37 +14,31 @@ using QuaviLio.Meltetec.Common;
     #line default
     #line hidden
     #line 3 "..\klerik-articles\_Site.cshtml"
-using Articles = QuaviLio.Meltetec.Common.Articles;
 
     #line default
     #line hidden
     
     #line 4 "..\klerik-articles\_Article.cshtml"
-using PageIdentifier = QuaviLio.SatoriReader.PageIdentifier;
 
     #line default
     #line hidden
     
     #line 5 "..\klerik-articles\_Article.cshtml"
-using PageParameters = QuaviLio.SatoriReader.PageParameters;
 
     #line default
     #line hidden
     
     #line 6 "..\klerik-articles\_Article.cshtml"
-using Url = QuaviLio.SatoriReader.Url;
 
     #line default
     #line hidden
     
     #line 7 "..\klerik-articles\_Article.cshtml"
-using Urls = QuaviLio.SatoriReader.Urls;
 
     #line default
     #line hidden
     
     #line 8 "..\klerik-articles\_Article.cshtml"
-using User = QuaviLio.Auth.User;
 
     #line default
     #line hidden
@@ -60,7 +54,7 @@ using User = QuaviLio.Auth.User;
 #line 1 "..\klerik-articles\_Article.cshtml"
   
     ArticlePageViewModel viewModel = GetModel<ArticlePageViewModel>();
-    User user = viewModel.Session;
+    UserSession user = viewModel.Session;
 
 #line default
 #line hidden

@@ -9,7 +9,6 @@ using QuaviLio.Auth;
     #line hidden
     
     #line 2 "..\klerik-pages\BrowserAdHoc.cshtml"
-using Articles = QuaviLio.Meltetec.Common.Articles;
 
     #line default
     #line hidden
@@ -21,37 +20,31 @@ using Newtonsoft.Json;
     #line hidden
     
     #line 3 "..\klerik-pages\BrowserAdHoc.cshtml"
-using PageIdentifier = QuaviLio.SatoriReader.PageIdentifier;
 
     #line default
     #line hidden
     
     #line 4 "..\klerik-pages\BrowserAdHoc.cshtml"
-using PageParameters = QuaviLio.SatoriReader.PageParameters;
 
     #line default
     #line hidden
     
     #line 5 "..\klerik-pages\BrowserAdHoc.cshtml"
-using StandardUrl = QuaviLio.SatoriReader.Mobile.StandardUrl;
 
     #line default
     #line hidden
     
     #line 6 "..\klerik-pages\BrowserAdHoc.cshtml"
-using Url = QuaviLio.SatoriReader.Url;
 
     #line default
     #line hidden
     
     #line 7 "..\klerik-pages\BrowserAdHoc.cshtml"
-using Urls = QuaviLio.SatoriReader.Urls;
 
     #line default
     #line hidden
     
     #line 8 "..\klerik-pages\BrowserAdHoc.cshtml"
-using User = QuaviLio.Auth.User;
 
     #line default
     #line hidden
@@ -65,7 +58,7 @@ using User = QuaviLio.Auth.User;
         {
 
 #line 1 "..\klerik-pages\BrowserAdHoc.cshtml"
-GetModel<BrowserAdHocTestingPageViewModel>();
+var viewModel = GetModel<BrowserAdHocTestingPageViewModel>();
 
 #line default
 #line hidden
@@ -125,7 +118,8 @@ WriteLiteral(" onclick=\"loadDiscussion(\'announcements\');\"");
 WriteLiteral(">Load Discussion</div></div>\r\n            </div>\r\n            \r\n");
 
 #line 69 "..\klerik-pages\BrowserAdHoc.cshtml"
-RenderPartial<_Discussion>(new _Discussion());
+// The discussion the page's Load Discussion button opens, as the discussion pages give it.
+RenderPartial<_Discussion, DiscussionViewModel>(new _Discussion(), new DiscussionViewModel("announcements", null, false, viewModel.EffectiveTheme == QuaviLio.Meltetec.Common.Theme.Dark));
 
 #line default
 #line hidden

@@ -1,8 +1,6 @@
 namespace QuaviLio.SatoriReader.Mobile.Razor
 {
     using System.Linq;
-    using QuaviLio.SatoriReader.Api.Requests;
-    using QuaviLio.SatoriReader.Api.Responses;
 
     /// <summary>
     /// Renders the first-run choice between Cloud access and Download access, then saves it to the

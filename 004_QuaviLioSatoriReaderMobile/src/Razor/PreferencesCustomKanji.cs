@@ -1,5 +1,4 @@
 using QuaviLio.SatoriReader.Mobile;
-using QuaviLio.SatoriReader.Mobile.Model;
 using System;
 
 namespace QuaviLio.SatoriReader.Mobile.Razor
@@ -10,7 +9,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
 #line hidden
         public override void Execute()
         {
-            Model.PreferencesPageViewModel model = GetModel<Model.PreferencesPageViewModel>();
+            PreferencesPageViewModel model = GetModel<PreferencesPageViewModel>();
             _ = model.Session;
 
 #line 1 "PreferencesCustomKanji.cshtml"

@@ -1,6 +1,3 @@
-using QuaviLio.SatoriReader.Mobile.Model;
-using QuaviLio.SatoriReader.Mobile.Services;
-
 namespace QuaviLio.SatoriReader.Mobile.Razor
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("RazorTemplatePreprocessor", "16.7.0.456")]
@@ -10,7 +7,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
 #line hidden
         public override void Execute()
         {
-            Model.WebViewPageViewModel model = GetModel<Model.WebViewPageViewModel>();
+            WebViewPageViewModel model = GetModel<WebViewPageViewModel>();
 
             WriteLiteral(@"
 <html>

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using QuaviLio.SatoriReader.Engine.Plugid;
 using QuaviLio.Meltetec.Common;
 
 namespace QuaviLio.SatoriReader.Mobile.Razor

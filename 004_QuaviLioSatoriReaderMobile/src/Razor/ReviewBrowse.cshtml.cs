@@ -14,7 +14,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
         {
             
 ReviewBrowsePageViewModel model = GetModel<ReviewBrowsePageViewModel>();
-ISession session = model.Session;
+UserSession session = model.Session;
 
 
             

@@ -13,7 +13,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
         {
             
 ReviewSrsPageViewModel model = GetModel<ReviewSrsPageViewModel>();
-ISession session = model.Session;
+UserSession session = model.Session;
 
 
             

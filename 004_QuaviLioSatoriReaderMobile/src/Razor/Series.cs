@@ -61,7 +61,7 @@ WriteLiteral(" { background-image: url(\'");
 
             
             #line 26 ".\Series.cshtml"
-                                         Write(HtmlRenderHelpers.GetFullExternalImagePath(seriesTileLayoutHelper.GetImageFilename(series, DisplayBreakpoint.Zero)));
+                                         Write(HtmlRenderHelpers.GetFullExternalImagePath(seriesTileLayoutHelper.GetImageFilename(series, DisplayBreakpoint.Default)));
 
             
             #line default
@@ -96,7 +96,7 @@ WriteLiteral(" { background-image: url(\'");
 
             
             #line 27 ".\Series.cshtml"
-                                                                                                Write(HtmlRenderHelpers.GetFullExternalImagePath(seriesTileLayoutHelper.GetImageFilename(series, DisplayBreakpoint.One)));
+                                                                                                Write(HtmlRenderHelpers.GetFullExternalImagePath(seriesTileLayoutHelper.GetImageFilename(series, DisplayBreakpoint.Small)));
 
             
             #line default
@@ -131,7 +131,7 @@ WriteLiteral(" { background-image: url(\'");
 
             
             #line 28 ".\Series.cshtml"
-                                                                                                Write(HtmlRenderHelpers.GetFullExternalImagePath(seriesTileLayoutHelper.GetImageFilename(series, DisplayBreakpoint.Two)));
+                                                                                                Write(HtmlRenderHelpers.GetFullExternalImagePath(seriesTileLayoutHelper.GetImageFilename(series, DisplayBreakpoint.Medium)));
 
             
             #line default
@@ -166,7 +166,7 @@ WriteLiteral(" { background-image: url(\'");
 
             
             #line 29 ".\Series.cshtml"
-                                                                                                Write(HtmlRenderHelpers.GetFullExternalImagePath(seriesTileLayoutHelper.GetImageFilename(series, DisplayBreakpoint.Three)));
+                                                                                                Write(HtmlRenderHelpers.GetFullExternalImagePath(seriesTileLayoutHelper.GetImageFilename(series, DisplayBreakpoint.Large)));
 
             
             #line default

@@ -6,6 +6,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
     using System;
     using System.Linq;
     using QuaviLio.SatoriReader.Mobile;
+    using QuaviLio.Meltetec.Common;
     
     #line default
     #line hidden
@@ -19,7 +20,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
 #line 1 "SignIn.cshtml"
   
     SignInPageViewModel m = GetModel<SignInPageViewModel>();
-    Session session = m.Session;
+    UserSession session = m.Session;
 
 #line default
 #line hidden

@@ -5,6 +5,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
     #line hidden
     using System.Linq;
     using QuaviLio.SatoriReader.Mobile;
+    using QuaviLio.Meltetec.Common;
     
     #line default
     #line hidden
@@ -18,7 +19,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
 #line 1 "SignUp.cshtml"
  
     SignUpPageViewModel m = GetModel<SignUpPageViewModel>();
-    Session session = m.Session;
+    UserSession session = m.Session;
 
 #line default
 #line hidden

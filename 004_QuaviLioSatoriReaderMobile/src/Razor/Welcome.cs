@@ -16,29 +16,23 @@ using QuaviLio.Meltetec.Common;
 
 #line default
 #line hidden
-    using QuaviLio.SatoriReader.Engine;
     
     #line 1 "Welcome.cshtml"
-using QuaviLio.SatoriReader.Themes;
 
 #line default
 #line hidden
-    using QuaviLio.SatoriReader.Domain;
     
     #line 1 "Welcome.cshtml"
-using QuaviLio.SatoriReader.ViewModels;
 
 #line default
 #line hidden
     
     #line 3 "Welcome.cshtml"
-using Common = QuaviLio.SatoriReader.Common;
 
 #line default
 #line hidden
     
     #line 2 "Welcome.cshtml"
-using SiriusSerializer = QuaviLio.SatoriReader.Common.SiriusSerializer;
 
 #line default
 #line hidden
@@ -68,55 +62,47 @@ using static System.Convert;
 #line hidden
     
     #line 11 "Welcome.cshtml"
-using static QuaviLio.Meltetec.Common.DictionaryExtensionMethods;
 
 #line default
 #line hidden
     
     #line 14 "Welcome.cshtml"
-using static QuaviLio.Meltetec.Common.PhoneticTextStandardization;
 
 #line default
 #line hidden
     
     #line 15 "Welcome.cshtml"
-using static QuaviLio.Meltetec.Common.MeltetecHelpers;
 
 #line default
 #line hidden
     
     #line 6 "Welcome.cshtml"
-using ArticlePageViewModel = QuaviLio.SatoriReader.ViewModels.ArticlePageViewModel;
 
 #line default
 #line hidden
     
     #line 7 "Welcome.cshtml"
-using ArticleReference = QuaviLio.SatoriReader.ViewModels.ArticleReference;
 
 #line default
 #line hidden
     
     #line 8 "Welcome.cshtml"
-using PageIdentifier = QuaviLio.SatoriReader.ViewModels.PageIdentifier;
 
 #line default
 #line hidden
     
     #line 9 "Welcome.cshtml"
-using PageParameters = QuaviLio.SatoriReader.ViewModels.PageParameters;
 
 #line default
 #line hidden
     
     #line 5 "Welcome.cshtml"
-using WebAppPageViewModel = QuaviLio.SatoriReader.ViewModels.WebAppPageViewModel;
 
 #line default
 #line hidden
     
     #line 18 "Welcome.cshtml"
-using static QuaviLio.SatoriReader.ViewModels.HtmlRenderHelpers;
+using static QuaviLio.SatoriReader.Mobile.HtmlRenderHelpers;
 
 #line default
 #line hidden
@@ -128,7 +114,6 @@ using static QuaviLio.Meltetec.Common.StringExtensionMethods;
 #line hidden
     
     #line 16 "Welcome.cshtml"
-using static QuaviLio.Meltetec.Common.MeltetecConstants;
 
 #line default
 #line hidden
@@ -145,7 +130,6 @@ using static QuaviLio.Meltetec.Common.MeltetecConstants;
 #line hidden
     
     #line 1 "Welcome.cshtml"
-using QuaviLio.SatoriReader.Engine.Database;
 
 #line default
 #line hidden

@@ -16,29 +16,23 @@ using QuaviLio.Meltetec.Common;
 
 #line default
 #line hidden
-    using QuaviLio.SatoriReader.Engine;
     
     #line 1 "_ArticleContainer.cshtml"
-using QuaviLio.SatoriReader.Themes;
 
 #line default
 #line hidden
-    using QuaviLio.SatoriReader.Domain;
     
     #line 1 "_ArticleContainer.cshtml"
-using QuaviLio.SatoriReader.ViewModels;
 
 #line default
 #line hidden
     
     #line 3 "_ArticleContainer.cshtml"
-using Common = QuaviLio.SatoriReader.Common;
 
 #line default
 #line hidden
     
     #line 2 "_ArticleContainer.cshtml"
-using SiriusSerializer = QuaviLio.SatoriReader.Common.SiriusSerializer;
 
 #line default
 #line hidden
@@ -62,55 +56,47 @@ using static System.Convert;
 #line hidden
     
     #line 11 "_ArticleContainer.cshtml"
-using static QuaviLio.Meltetec.Common.DictionaryExtensionMethods;
 
 #line default
 #line hidden
     
     #line 13 "_ArticleContainer.cshtml"
-using static QuaviLio.Meltetec.Common.PhoneticTextStandardization;
 
 #line default
 #line hidden
     
     #line 14 "_ArticleContainer.cshtml"
-using static QuaviLio.Meltetec.Common.MeltetecHelpers;
 
 #line default
 #line hidden
     
     #line 6 "_ArticleContainer.cshtml"
-using ArticlePageViewModel = QuaviLio.SatoriReader.ViewModels.ArticlePageViewModel;
 
 #line default
 #line hidden
     
     #line 7 "_ArticleContainer.cshtml"
-using ArticleReference = QuaviLio.SatoriReader.ViewModels.ArticleReference;
 
 #line default
 #line hidden
     
     #line 8 "_ArticleContainer.cshtml"
-using PageIdentifier = QuaviLio.SatoriReader.ViewModels.PageIdentifier;
 
 #line default
 #line hidden
     
     #line 9 "_ArticleContainer.cshtml"
-using PageParameters = QuaviLio.SatoriReader.ViewModels.PageParameters;
 
 #line default
 #line hidden
     
     #line 4 "_ArticleContainer.cshtml"
-using WebAppPageViewModel = QuaviLio.SatoriReader.ViewModels.WebAppPageViewModel;
 
 #line default
 #line hidden
     
     #line 17 "_ArticleContainer.cshtml"
-using static QuaviLio.SatoriReader.ViewModels.HtmlRenderHelpers;
+using static QuaviLio.SatoriReader.Mobile.HtmlRenderHelpers;
 
 #line default
 #line hidden
@@ -122,7 +108,6 @@ using static QuaviLio.Meltetec.Common.StringExtensionMethods;
 #line hidden
     
     #line 15 "_ArticleContainer.cshtml"
-using static QuaviLio.Meltetec.Common.MeltetecConstants;
 
 #line default
 #line hidden
@@ -139,7 +124,6 @@ using System.IO;
 #line hidden
     
     #line 1 "_ArticleContainer.cshtml"
-using QuaviLio.SatoriReader.Engine.Database;
 
 #line default
 #line hidden

@@ -35,19 +35,19 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
 
 			switch (kanjiSetting)
 			{
-				case ArticleKanjiSetting.ShowNone:
+				case ArticleKanjiSetting.None:
 					showAllKanji = false;
 					showSomeKanji = false;
 					showNoKanji = false;
 					break;
 
-				case ArticleKanjiSetting.ShowSome:
+				case ArticleKanjiSetting.Knowledge:
 					showAllKanji = true;
 					showSomeKanji = true;
 					showNoKanji = false;
 					break;
 
-				case ArticleKanjiSetting.ShowAll:
+				case ArticleKanjiSetting.Standard:
 					showAllKanji = true;
 					showSomeKanji = true;
 					showNoKanji = true;
@@ -56,7 +56,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
 
 			switch (furiganaSetting)
 			{
-				case ArticleFuriganaSetting.ShowAll:
+				case ArticleFuriganaSetting.All:
 					// Furigana can only show at a level where kanji show, so each furigana flag is
 					// copied from its kanji flag rather than set to true.
 					showAllFurigana = showAllKanji ? true : false;
@@ -64,7 +64,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
 					showNoFurigana = showNoKanji ? true : false;
 					break;
 
-				case ArticleFuriganaSetting.ShowSome:
+				case ArticleFuriganaSetting.Knowledge:
 					// ShowSome furigana leaves the "all" level, holding the best-known kanji,
 					// without furigana.
 					showAllFurigana = false;
@@ -72,7 +72,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
 					showNoFurigana = showNoKanji ? true : false;
 					break;
 
-				case ArticleFuriganaSetting.ShowNone:
+				case ArticleFuriganaSetting.None:
 					showAllFurigana = false;
 					showSomeFurigana = false;
 					showNoFurigana = false;
@@ -196,7 +196,7 @@ WriteLiteral("; }\r\n");
 
 			// Words with no knowledge level (.kanji-knowledge-na) show kanji always; only the
 			// ShowAll furigana setting gives them furigana.
-			bool showRegardlessOfKanjiSetting = (furiganaSetting == ArticleFuriganaSetting.ShowAll);
+			bool showRegardlessOfKanjiSetting = (furiganaSetting == ArticleFuriganaSetting.All);
 
 WriteLiteral("    ");
 
@@ -292,7 +292,7 @@ WriteLiteral(".space { display: ");
 
 
             // Any value other than Show hides the spaces.
-            Write(spaceSetting == ArticleSpacesSetting.Show ? "inline-block" : "none");
+            Write(spaceSetting == ArticleSpacesSetting.Words ? "inline-block" : "none");
 
 WriteLiteral("; }\r\n");
 

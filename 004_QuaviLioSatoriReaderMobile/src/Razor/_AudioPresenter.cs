@@ -1,7 +1,6 @@
 namespace QuaviLio.SatoriReader.Mobile.Razor
 {
     using System;
-    using RazorTemplates.Core;
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("RazorTemplatePreprocessor", "16.7.0.456")]
     public class _AudioPresenter : RazorBase

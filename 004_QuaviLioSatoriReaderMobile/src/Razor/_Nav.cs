@@ -14,9 +14,6 @@ using System;
     	
     	using QuaviLio.SatoriReader.Mobile;
     	using QuaviLio.Meltetec.Common;
-    	using QuaviLio.Meltetec.Common.Books;
-    	using QuaviLio.Meltetec.Common.Articles;
-    	using QuaviLio.Meltetec.Common.SiteDefinitions;
 
     #line default
     #line hidden
@@ -29,7 +26,6 @@ using System;
     
     #line 24 "D:\dev\sr3\org.quavilio.satorireader.mobile\1.0.588.beta\src\RazorTemplates\_Nav.cshtml"
   
-    	using QuaviLio.SatoriReader.Engine;
 
     #line default
     #line hidden
@@ -665,7 +661,7 @@ WriteLiteral("                    <div id=\"mobile-article-status-unread\"    cl
 WriteLiteral("\" data-value=\"");
             
             #line 234 "D:\dev\sr3\org.quavilio.satorireader.mobile\1.0.588.beta\src\RazorTemplates\_Nav.cshtml"
-                                                Write((int)Core.ArticleInstanceStatstics.ArticleInstanceReadStatus.None);
+                                                Write((int)ArticleReadState.Unspecified);
             
             #line default
             #line hidden
@@ -680,7 +676,7 @@ WriteLiteral("\">Unread</div>\r\n                    <div id=\"mobile-article-st
 WriteLiteral("\" data-value=\"");
             
             #line 235 "D:\dev\sr3\org.quavilio.satorireader.mobile\1.0.588.beta\src\RazorTemplates\_Nav.cshtml"
-                                                  Write((int)Core.ArticleInstanceStatstics.ArticleInstanceReadStatus.Reading);
+                                                  Write((int)ArticleReadState.Started);
             
             #line default
             #line hidden
@@ -695,7 +691,7 @@ WriteLiteral("\">Started</div>\r\n                    <div id=\"mobile-article-s
 WriteLiteral("\" data-value=\"");
             
             #line 236 "D:\dev\sr3\org.quavilio.satorireader.mobile\1.0.588.beta\src\RazorTemplates\_Nav.cshtml"
-                                                Write((int)Core.ArticleInstanceStatstics.ArticleInstanceReadStatus.Finished);
+                                                Write((int)ArticleReadState.Completed);
             
             #line default
             #line hidden
