@@ -10,7 +10,10 @@ namespace QuaviLio.Meltetec.Common.Import.KanshudoApiV1
     {
         private HttpClient client;
 
-        private const string KANSHUDO_API_ENDPOINT_FORMAT_STRING = "https://www.kanshudo.com/api/kanjimastery/{0}";
+        private const string KANSHUDO_API_ENDPOINT_FORMAT_STRING = "{0}/kanjimastery/{1}";
+        private const string KANSHUDO_API_URL_PREFIX = "https://www.kanshudo.com/api";
+        // Environment variable that, when set, replaces KANSHUDO_API_URL_PREFIX (e.g. a server on this machine).
+        private const string KANSHUDO_API_URL_PREFIX_VARIABLE = "KANSHUDO_API_URL_PREFIX";
 
         public KanshudoApiV1Importer()
         {
@@ -23,7 +26,7 @@ namespace QuaviLio.Meltetec.Common.Import.KanshudoApiV1
         /// </summary>
         public async Task<string> GetKnownKanjiAsync(string apiKey, int masteryLevelFilter)
         {
-            var url = string.Format(KANSHUDO_API_ENDPOINT_FORMAT_STRING, apiKey);
+            var url = string.Format(KANSHUDO_API_ENDPOINT_FORMAT_STRING, Environment.GetEnvironmentVariable(KANSHUDO_API_URL_PREFIX_VARIABLE) ?? KANSHUDO_API_URL_PREFIX, apiKey);
             var responseBody = await client.GetStringAsync(url);
 
             var response = JsonConvert.DeserializeObject<KanshdoKanjiMasterySet>(responseBody);

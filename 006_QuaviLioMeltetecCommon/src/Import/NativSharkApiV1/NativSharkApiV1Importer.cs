@@ -11,7 +11,10 @@ namespace QuaviLio.Meltetec.Common.Import.NativSharkApiV1
     {
         private HttpClient client;
 
-        private const string NATIVSHARK_API_ENDPOINT_FORMAT_STRING = "https://satori-integration.nativapi.com/api/kanji-mastery/{0}";
+        private const string NATIVSHARK_API_ENDPOINT_FORMAT_STRING = "{0}/kanji-mastery/{1}";
+        private const string NATIVSHARK_API_URL_PREFIX = "https://satori-integration.nativapi.com/api";
+        // Environment variable that, when set, replaces NATIVSHARK_API_URL_PREFIX (e.g. a server on this machine).
+        private const string NATIVSHARK_API_URL_PREFIX_VARIABLE = "NATIVSHARK_API_URL_PREFIX";
 
         public NativSharkApiV1Importer()
         {
@@ -26,7 +29,7 @@ namespace QuaviLio.Meltetec.Common.Import.NativSharkApiV1
         {
             try
             {
-                var url = string.Format(NATIVSHARK_API_ENDPOINT_FORMAT_STRING, apiKey);
+                var url = string.Format(NATIVSHARK_API_ENDPOINT_FORMAT_STRING, Environment.GetEnvironmentVariable(NATIVSHARK_API_URL_PREFIX_VARIABLE) ?? NATIVSHARK_API_URL_PREFIX, apiKey);
                 var responseBody = await client.GetStringAsync(url);
 
                 var response = JsonConvert.DeserializeObject<NativSharkKanjiMasterySet>(responseBody);

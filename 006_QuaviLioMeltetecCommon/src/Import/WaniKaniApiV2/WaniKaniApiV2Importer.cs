@@ -12,6 +12,10 @@ namespace QuaviLio.Meltetec.Common.Import.WaniKaniApiV2
     /// </summary>
     public class WaniKaniApiV2Importer
     {
+        private const string WANIKANI_API_URL_PREFIX = "https://api.wanikani.com/v2";
+        // Environment variable that, when set, replaces WANIKANI_API_URL_PREFIX (e.g. a server on this machine).
+        private const string WANIKANI_API_URL_PREFIX_VARIABLE = "WANIKANI_API_URL_PREFIX";
+
         /// <summary>
         /// Returns every known kanji concatenated into one string, or an empty string when none
         /// qualify. Any failure is replaced by one generic message, and the inner exception is not
@@ -65,7 +69,7 @@ namespace QuaviLio.Meltetec.Common.Import.WaniKaniApiV2
 
                 // The stage filter is only built for the first page; later pages use the service's
                 // next URL unchanged.
-                continuationUrl = "https://api.wanikani.com/v2/assignments?subject_types=kanji&srs_stages=" + srsStagesCommaSeparated;
+                continuationUrl = (Environment.GetEnvironmentVariable(WANIKANI_API_URL_PREFIX_VARIABLE) ?? WANIKANI_API_URL_PREFIX) + "/assignments?subject_types=kanji&srs_stages=" + srsStagesCommaSeparated;
             }
                 
             // The status code is not checked; an error body fails while deserializing or reading
@@ -100,7 +104,7 @@ namespace QuaviLio.Meltetec.Common.Import.WaniKaniApiV2
                     levelsCommaSeparated += level.ToString();
                 }
 
-                continuationUrl = "https://api.wanikani.com/v2/subjects?types=kanji&levels=" + levelsCommaSeparated;
+                continuationUrl = (Environment.GetEnvironmentVariable(WANIKANI_API_URL_PREFIX_VARIABLE) ?? WANIKANI_API_URL_PREFIX) + "/subjects?types=kanji&levels=" + levelsCommaSeparated;
             }
 
             HttpResponseMessage response = await client.GetAsync(continuationUrl);
