@@ -49,6 +49,7 @@ namespace QuaviLio.SatoriReader.StandInServer
             AccountEndpoints.Map(app, state, mailOutput);
             ContentEndpoints.Map(app, state, catalogue);
             StoreEndpoints.Map(app, state, catalogue);
+            SyncEndpoints.Map(app, state);
             PageEndpoints.Map(app, state, catalogue, mailOutput);
             KanjiServiceEndpoints.Map(app, KanjiServiceData.Load(dataDirectory));
             return app;

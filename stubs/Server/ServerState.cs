@@ -96,6 +96,9 @@ namespace QuaviLio.SatoriReader.StandInServer
         public Dictionary<string, SessionRecord> ReauthenticationTokens { get; set; } = new Dictionary<string, SessionRecord>();
         public Dictionary<string, List<string>> ClientLogs { get; set; } = new Dictionary<string, List<string>>();
         public Dictionary<string, List<DiscussionComment>> DiscussionComments { get; set; } = new Dictionary<string, List<DiscussionComment>>();
+        /// <summary>The sync change log and each user's synchronized records (SyncEndpoints).</summary>
+        public List<AcceptedChange> SyncChanges { get; set; } = new List<AcceptedChange>();
+        public Dictionary<string, List<SyncRecord>> SyncRecords { get; set; } = new Dictionary<string, List<SyncRecord>>();
 
         #endregion
 
@@ -182,6 +185,8 @@ namespace QuaviLio.SatoriReader.StandInServer
                 this.ReauthenticationTokens.Remove(token);
             }
             this.ClientLogs.Remove(userID);
+            this.SyncChanges.RemoveAll(c => c.Change.UserID == userID);
+            this.SyncRecords.Remove(userID);
         }
 
         public static string NewToken()
