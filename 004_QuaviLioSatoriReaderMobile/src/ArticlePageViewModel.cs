@@ -60,7 +60,7 @@ namespace QuaviLio.SatoriReader.Mobile
             // Base initialization runs only after the session check so a redirect skips it.
             await base.InitializeAsync();
 
-            var instance = await engine.ArticleHierarchy.GetArticleInstanceAsync(this.articleCode, loadContent: true);
+            var instance = await engine.ArticleHierarchy.GetArticleInstanceAsync(this.articleCode, includeContent: true);
             this.Current  = instance;
             this.Previous = instance.GetPrevious();
             this.Next     = instance.GetNext();
@@ -98,7 +98,7 @@ namespace QuaviLio.SatoriReader.Mobile
                 var existingReferences = await engine.DataStore.UserReviewCards.GetUserReviewCardExistingItemReferencesAsync(userID, this.articleCode, parsedContent.GetArticleDictionaryEntries());
                 // Serialized with the non-mobile JSON settings so the page script receives the
                 // same shape as elsewhere.
-                UserReviewCardExistingItemReferences = JsonConvert.SerializeObject(existingReferences, SerializationUtilities.GetGlobalJsonSettings(isMobileApp: false));
+                UserReviewCardExistingItemReferences = JsonConvert.SerializeObject(existingReferences, SerializationUtilities.GetGlobalJsonSettings(false));
             }
 
             this.ShouldShowArticleDisplayControls = true;

@@ -4,6 +4,7 @@ using QuaviLio.Meltetec.Common;
 using QuaviLio.SatoriReader.Mobile.Engine;
 using QuaviLio.SatoriReader.Mobile.Engine.Utilities;
 using System.Collections.Generic;
+using Constants = QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 
 namespace QuaviLio.SatoriReader.Mobile
 {
@@ -89,7 +90,7 @@ namespace QuaviLio.SatoriReader.Mobile
         }
 
         /// <summary>
-        /// Returns null when the mode has no player page or, in ClipsAggregate mode, when the
+        /// Returns null when the mode has no player page or, in Continuous mode, when the
         /// instance cannot be found.
         /// </summary>
         public static async Task<ContentPrerenderResult> GetRedirectForCurrentlyPlayingNativeAudio(
@@ -101,12 +102,12 @@ namespace QuaviLio.SatoriReader.Mobile
             var destinationPage = PageIdentifier.InvalidPage;
             var parameters = new Dictionary<string, string>();
 
-            if (mode == AudioPlayerMode.FullArticles)
+            if (mode == AudioPlayerMode.Single)
             {
                 destinationPage = PageIdentifier.Article;
                 parameters.Add(PageParameters.ARTICLE_INSTANCE_CODE, instanceCode);
             }
-            else if (mode == AudioPlayerMode.ClipsAggregate)
+            else if (mode == AudioPlayerMode.Continuous)
             {
                 var articleInstance = await engine.ArticleHierarchy.GetArticleInstanceAsync(instanceCode, false);
                 if (articleInstance == null)
@@ -148,8 +149,8 @@ namespace QuaviLio.SatoriReader.Mobile
         {
             // Only these two page and mode pairs count as correct; any other mode never matches,
             // so while playing it always leads to a redirect.
-            if ((page == PageIdentifier.Article && mode == AudioPlayerMode.FullArticles) ||
-                (page == PageIdentifier.SeriesAudioPlayer && mode == AudioPlayerMode.ClipsAggregate))
+            if ((page == PageIdentifier.Article && mode == AudioPlayerMode.Single) ||
+                (page == PageIdentifier.SeriesAudioPlayer && mode == AudioPlayerMode.Continuous))
             {
                 return true;
             }

@@ -267,7 +267,7 @@ namespace QuaviLio.SatoriReader.Mobile
                     bool.TryParse(parameters.ContainsKey(PageParameters.SHOULD_RENDER_ARTICLE_MODALLY) ? parameters[PageParameters.SHOULD_RENDER_ARTICLE_MODALLY] : "false", out shouldRenderArticleModally);
                     model = new ArticlePageViewModel(articleInstanceCode, selectedSentenceId, discussionHighlightedCommentId, shouldRenderArticleModally, this.engine);
                     layout = new _Layout();
-                    body = new Article();
+                    body = new Razor.Article();
                     break;
 
                 case PageIdentifier.BrowserAdHocTesting:

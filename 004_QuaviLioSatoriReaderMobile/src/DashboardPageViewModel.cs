@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Constants = QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 
 namespace QuaviLio.SatoriReader.Mobile
 {
@@ -43,7 +44,7 @@ namespace QuaviLio.SatoriReader.Mobile
             // These reads are started together and awaited later, so they can run concurrently
             // while the time zone preference is fetched.
             var activityScoresTask = engine.DataStore.UserHistory.GetUserActivityScoresByDateAsync(userID, since, to);
-            var startedArticlesTask = engine.DataStore.UserHistory.GetUserArticleViewsAsync(userID, ArticleReadState.StartedReading, 100);
+            var startedArticlesTask = engine.DataStore.UserHistory.GetUserArticleViewsAsync(userID, ArticleReadState.Started, 100);
             var statusTask = engine.DataStore.UserHistory.GetUserArticleStatusAsync(userID);
             var favoriteSeriesTask = engine.DataStore.UserSettings.GetFavoriteSeriesCodesAsync(userID);
             var bookmarkedInstancesTask = engine.DataStore.UserSettings.GetArticleInstanceBookmarksAsync(userID);
@@ -59,10 +60,10 @@ namespace QuaviLio.SatoriReader.Mobile
             RecentArticles = await GetRecentArticleInfoAsync(await startedArticlesTask, aggregator, zone, 10, engine);
             // Articles the current session cannot access are dropped after the top 10 are chosen,
             // so fewer than 10 may be shown.
-            RecentArticles = RecentArticles.Where(i => i.Instance.IsAccessibleForUser(engine.UserManager.CurrentUserSession)).ToList();
+            RecentArticles = RecentArticles.Where(i => ArticleVisibilityExtensionMethodsMobile.IsAccessibleForUser(i.Instance, engine.UserManager.CurrentUserSession)).ToList();
 
             ActivityScores = await activityScoresTask;
-            ActivityScoresSerialized = JsonConvert.SerializeObject(ActivityScores, SerializationUtilities.GetGlobalJsonSettings());
+            ActivityScoresSerialized = JsonConvert.SerializeObject(ActivityScores, SerializationUtilities.GetGlobalJsonSettings(false));
             // Always zero here; nothing on this page counts review cards.
             NumberOfReviewCardsDue = 0;
             var favorites = await favoriteSeriesTask;

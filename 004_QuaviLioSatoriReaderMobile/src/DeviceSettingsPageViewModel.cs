@@ -6,6 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Constants = QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 
 namespace QuaviLio.SatoriReader.Mobile
 {

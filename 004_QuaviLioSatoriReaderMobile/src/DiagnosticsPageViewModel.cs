@@ -4,6 +4,7 @@ using QuaviLio.Meltetec.Common;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using Constants = QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 
 namespace QuaviLio.SatoriReader.Mobile
 {

@@ -27,7 +27,7 @@ namespace QuaviLio.SatoriReader.Mobile
             AggregatedArticleReadStatus articleReadStatus;
             if (readStatusesBySetCode == null || readStatusesBySetCode.ContainsKey(set.Code) == false)
             {
-                articleReadStatus = new AggregatedArticleReadStatus(ArticleResourceType.studylist, 0, 0, 0, 0, 0, 0, false);
+                articleReadStatus = new AggregatedArticleReadStatus(ArticleResourceType.Set, 0, 0, 0, 0, 0, 0, false);
             }
             else
             {

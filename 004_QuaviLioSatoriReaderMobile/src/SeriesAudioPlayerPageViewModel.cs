@@ -58,7 +58,7 @@ namespace QuaviLio.SatoriReader.Mobile
 			int initialSetIndex = instance.ArticleSet.Instances.OrderBy(i => i.Order).ToList().FindIndex(i => i == instance);
 
 			var audioPlayerTracks = series.ToPlaylist(initialSetIndex, this.Session);
-			var serializerSettings = SerializationUtilities.GetGlobalJsonSettings(shouldUseCamelCase: false);
+			var serializerSettings = new JsonSerializerSettings();
 			// Pascal-case JSON (shouldUseCamelCase false), so the page script must read the
 			// property names as declared.
 			var audioPlayerTracksJson = JsonConvert.SerializeObject(audioPlayerTracks, serializerSettings);

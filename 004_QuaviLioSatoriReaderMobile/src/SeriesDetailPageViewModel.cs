@@ -67,7 +67,7 @@ namespace QuaviLio.SatoriReader.Mobile
 
 			switch (state)
 			{
-				case ArticleReadState.Unread: return "Unread";
+				case ArticleReadState.Unspecified: return "Unread";
 				case ArticleReadState.Started: return "Started";
 				case ArticleReadState.Completed: return "Completed";
 				default: return "Unread";
@@ -102,7 +102,7 @@ namespace QuaviLio.SatoriReader.Mobile
 		{
 			if (this.statusesByInstanceCode == null || !this.statusesByInstanceCode.ContainsKey(instanceCode))
 			{
-				return ArticleReadState.Unread;
+				return ArticleReadState.Unspecified;
 			}
 
 			return this.statusesByInstanceCode[instanceCode].ReadState;
@@ -147,7 +147,7 @@ namespace QuaviLio.SatoriReader.Mobile
 				double score = 0;
 
 				// An instance with no status record counts as unread.
-				int unreadItemCount = set.Instances.Where(i => !this.statusesByInstanceCode.ContainsKey(i.Code) || this.statusesByInstanceCode[i.Code].ReadState == ArticleReadState.Unread).Count();
+				int unreadItemCount = set.Instances.Where(i => !this.statusesByInstanceCode.ContainsKey(i.Code) || this.statusesByInstanceCode[i.Code].ReadState == ArticleReadState.Unspecified).Count();
 				int totalItemCount = set.Instances.Count;
 
 				if (unreadItemCount == totalItemCount)

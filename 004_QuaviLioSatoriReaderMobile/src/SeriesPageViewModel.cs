@@ -36,11 +36,11 @@ namespace QuaviLio.SatoriReader.Mobile
 		public SeriesGrouping GroupedBy => this.SeriesTileLayoutHelper.GroupedBy;
 		public Promotion Promotion { get; private set; }
 	
-		public SeriesPageViewModel(SatoriReaderEngine engine, bool isNewSubscription, SeriesGrouping groupBy)
+		public SeriesPageViewModel(SatoriReaderEngine engine, bool isNewSubscription, SeriesGrouping groupSeriesBy)
 		{
 			this.engine = engine;
 			this.isNewSubscription = isNewSubscription;
-			this.groupBy = groupBy;
+			this.groupBy = groupSeriesBy;
 		}
 
 		public override async Task InitializeAsync()

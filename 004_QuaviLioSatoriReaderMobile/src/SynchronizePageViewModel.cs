@@ -156,24 +156,24 @@ namespace QuaviLio.SatoriReader.Mobile
             {
                 var code = StatusManager.StatusCodes.SYNC_IN_PROGRESS;
 
-                if (value.Status == SyncManagerProgress.SyncStatus.Complete)
+                if (value.Status == SyncManagerProgress.SyncStatus.CompletedSuccessfully)
                 {
                     code = StatusManager.StatusCodes.DONE;
                 }
 
-                if (value.Status == SyncManagerProgress.SyncStatus.Error)
+                if (value.Status == SyncManagerProgress.SyncStatus.SyncError)
                 {
                     code = StatusManager.StatusCodes.ERROR;
                 }
 
-                if (value.Status == SyncManagerProgress.SyncStatus.RedirectToSignIn)
+                if (value.Status == SyncManagerProgress.SyncStatus.UserSessionError)
                 {
                     code = StatusManager.StatusCodes.REDIRECT_TO_SIGN_IN;
                 }
 
                 // Once the critical resources are downloaded, the user can start using
                 // the app instead of waiting on the synchronization status page.
-                if (value.Status == SyncManagerProgress.SyncStatus.InProgress &&
+                if (value.Status == SyncManagerProgress.SyncStatus.Running &&
                     value.CriticalResourcesDownloaded == true)
                 {
                     code = StatusManager.StatusCodes.SYNC_IN_PROGRESS_OK_TO_NAVIGATE_AWAY;

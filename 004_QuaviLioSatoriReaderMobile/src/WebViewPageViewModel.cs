@@ -92,7 +92,7 @@ namespace QuaviLio.SatoriReader.Mobile
 
         /// <summary>
         /// Returns the user's configured theme, based previously configured device preference. If the
-        /// preference is NULL or 'System', returns Theme.Unspecified, which the UI uses to imply
+        /// preference is NULL or 'System', returns Theme.Auto, which the UI uses to imply
         /// that the system theme should be used.
         /// </summary>
         private async Task<Theme> GetConfiguredThemeAsync()
@@ -101,7 +101,7 @@ namespace QuaviLio.SatoriReader.Mobile
             var preferenceName = string.Format(Constants.Preferences.DEVICE_THEME_FOR_USER_ID_FORMAT_STRING, this.Session?.UserID);
             var preferenceValue = await engine.DataStore.DeviceSettings.GetDevicePreferenceAsync(preferenceName, Constants.Defaults.DEVICE_THEME_NAME.ToString());
 
-            return EnumUtilities.ParseOrDefault<Theme>(preferenceValue, Theme.Unspecified);
+            return EnumUtilities.ParseOrDefault<Theme>(preferenceValue, Theme.Auto);
         }
 
         #region Internal
@@ -117,7 +117,7 @@ namespace QuaviLio.SatoriReader.Mobile
                 return Meltetec.Common.Constants.Defaults.THEME;
             }
 
-            if (configured == Theme.Unspecified)
+            if (configured == Theme.Auto)
             {
                 if (SatoriReaderApplication.Current.Environment.SystemThemeIsAvailable)
                 {

@@ -6,8 +6,11 @@ using QuaviLio.Auth;
 using QuaviLio.SatoriReader.Mobile.Engine;
 using QuaviLio.SatoriReader.Mobile.Engine.Utilities;
 using QuaviLio.SatoriReader.Mobile.RequestModels;
+using CreateAccountRequest = QuaviLio.SatoriReader.Mobile.RequestModels.CreateAccountRequest;
+using UpdateAccountRequest = QuaviLio.SatoriReader.Mobile.RequestModels.UpdateAccountRequest;
 using QuaviLio.Meltetec.Common.Api.Models;
 using Newtonsoft.Json;
+using Constants = QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 
 namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
 {

@@ -101,7 +101,7 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                     // below once access is confirmed.
                     articleInstance = await SatoriReaderEngine.Current.ArticleHierarchy.GetArticleInstanceAsync(code);
 
-                    if (!articleInstance.IsAccessibleForUser(session))
+                    if (!ArticleVisibilityExtensionMethodsMobile.IsAccessibleForUser(articleInstance, session))
                     {
                         return new WebApiResult()
                         {
@@ -226,7 +226,7 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                         // The number is cast to ArticleReadState unchecked, so an integer with no
                         // matching member is still stored.
                         await SatoriReaderEngine.Current.DataStore.UserHistory.UpdateUserArticleStatusAsync
-                            (session.UserID, code, readState: (ArticleReadState)readState);
+                            (session.UserID, code, null, null, (ArticleReadState)readState);
 
                         success = true;
                     }
@@ -237,7 +237,7 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                     if (int.TryParse(value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out difficulty))
                     {
                         await SatoriReaderEngine.Current.DataStore.UserHistory.UpdateUserArticleStatusAsync
-                            (session.UserID, code, difficulty: difficulty);
+                            (session.UserID, code, difficulty, null, null);
 
                         success = true;
                     }
@@ -249,7 +249,7 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                     if (int.TryParse(value, System.Globalization.NumberStyles.Integer, System.Globalization.CultureInfo.InvariantCulture, out interest))
                     {
                         await SatoriReaderEngine.Current.DataStore.UserHistory.UpdateUserArticleStatusAsync
-                            (session.UserID, code, interest: interest);
+                            (session.UserID, code, null, interest, null);
 
                         success = true;
                     }

@@ -6,6 +6,7 @@ using QuaviLio.SatoriReader.Mobile.Engine.Utilities;
 using QuaviLio.Meltetec.Common;
 using QuaviLio.Meltetec.Common.Api.Models;
 using Newtonsoft.Json;
+using Constants = QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 
 namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
 {

@@ -1,3 +1,4 @@
+using QuaviLio.SatoriReader.Mobile.Engine;
 using QuaviLio.SatoriReader.Mobile.Engine.Import;
 using QuaviLio.SatoriReader.Mobile.Engine.Utilities;
 using QuaviLio.Meltetec.Common;
@@ -340,7 +341,7 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                 case CATEGORY_KNOWN_KANJI:
                     // This initial value is always overwritten by TryParse. Only a successful
                     // parse is used.
-                    var knownKanjiSetting = KanjiNamedSet.All;
+                    var knownKanjiSetting = KanjiNamedSet.NotSet;
                     if (!Enum.TryParse(value, true, out knownKanjiSetting))
                     {
                         return invalidValueResult;

@@ -93,8 +93,8 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                     var skipString = dict["skip"];
                     var takeString = dict["take"];
 
-                    // Order is optional; an absent or unrecognised value falls back to most recent
-                    // first.
+                    // Order is optional; an absent or unrecognised value falls back to the
+                    // store's order.
                     var orderString = dict.ContainsKey("order") ? dict["order"] : string.Empty;
 
                     int skip;
@@ -109,7 +109,7 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                         return result;
                     }
 
-                    var order = EnumUtilities.ParseOrDefault(orderString, UserReviewCardSortOrder.ByMostRecent);
+                    var order = EnumUtilities.ParseOrDefault(orderString, UserReviewCardSortOrder.None);
 
                     return await Get(studylistFilter, skip, take, order);
                 }
@@ -256,7 +256,7 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                 // The activity score update is started first and awaited after the card result is
                 // written, so both run concurrently. If the card write throws, the score task is
                 // never awaited.
-                var usageTask = DataStore.UserHistory.IncrementUserActivityScoreAsync(UserSession.UserID, UsageCredit.QUIZ_QUESTION_ANSWERED);
+                var usageTask = DataStore.UserHistory.IncrementUserActivityScoreAsync(UserSession.UserID, Constants.UsageCredit.QUIZ_QUESTION_ANSWERED);
                 await DataStore.UserReviewCards.AddUserReviewCardResultAsync(UserSession.UserID, cardID, q);
                 await usageTask;
 
@@ -300,7 +300,7 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
             {
                 // As in Put, the activity credit runs concurrently with card creation and is only
                 // awaited on success.
-                var usageTask = DataStore.UserHistory.IncrementUserActivityScoreAsync(UserSession.UserID, UsageCredit.QUIZ_CARD_CREATED);
+                var usageTask = DataStore.UserHistory.IncrementUserActivityScoreAsync(UserSession.UserID, Constants.UsageCredit.QUIZ_CARD_CREATED);
                 // Must come before card creation so that the context sentence exists in the data
                 // store for later quiz editing.
                 await AddOrConfirmPresentArticleSentence(details.ArticleCode, details.SentenceID);
@@ -431,7 +431,7 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                         }
                     }
 
-                    var isAccessibleForUser = instance.IsAccessibleForUser(UserSession);
+                    var isAccessibleForUser = ArticleVisibilityExtensionMethodsMobile.IsAccessibleForUser(instance, UserSession);
                     var exists = await engine.FileManager.FileExistsAsync(instance.AudioFilename, UtilityConstants.Directories.AUDIO_DIRECTORY_NAME);
                     var sentence = await engine.DataStore.ArticleData.GetArticleSentenceAsync(instance.Code, context.SentenceID, null);
 

@@ -13,7 +13,11 @@ namespace QuaviLio.Meltetec.Common.Payments
         Stripe = 1,
         Apple = 2,
         Google = 3,
-        Other = 4
+        Other = 4,
+        /// <summary>
+        /// The subscription is billed by the app store the mobile app was installed from.
+        /// </summary>
+        MobileBillingProvided = 5
     }
 
     [JsonConverter(typeof(StringEnumConverter))]
