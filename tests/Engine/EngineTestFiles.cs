@@ -1,7 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
+using Plugin.InAppBilling;
 using QuaviLio.DataSyncFramework;
+using QuaviLio.Meltetec.Common.Payments;
 using QuaviLio.SatoriReader.Mobile.Engine;
 using QuaviLio.SatoriReader.Mobile.Engine.DataStore;
 using QuaviLio.SatoriReader.Mobile.Engine.DataSync;
@@ -44,5 +47,19 @@ namespace QuaviLio.Tests.Engine
                 DataSyncManager = await SatoriReaderDataSyncManager.CreateAsync(folder, "DataSyncDataStore", syncItemProvider, logger)
             };
         }
+    }
+
+    /// <summary>
+    /// The engine's subscription manager over the billing stand-in, with no plans of its own.
+    /// </summary>
+    public class BillingSubscriptionManager : SubscriptionManagerBase
+    {
+        public BillingSubscriptionManager(ILogger logger) : base(logger) { }
+
+        public override string SubscriptionFinePrintMarkup => "";
+
+        protected override Task<bool> AssociatePurchaseWithSatoriReaderUserAccount(InAppBillingPurchase purchase) => Task.FromResult(false);
+
+        protected override Task<IEnumerable<PaymentProviderPlan>> GetSatoriReaderPlansAsync() => Task.FromResult<IEnumerable<PaymentProviderPlan>>(new List<PaymentProviderPlan>());
     }
 }

@@ -104,20 +104,6 @@ namespace QuaviLio.Tests.Engine
             return await end.Task.WaitAsync(TimeSpan.FromSeconds(60));
         }
 
-        /// <summary>
-        /// The engine's subscription manager over the billing stand-in, with no plans of its own.
-        /// </summary>
-        class BillingSubscriptionManager : SubscriptionManagerBase
-        {
-            public BillingSubscriptionManager(ILogger logger) : base(logger) { }
-
-            public override string SubscriptionFinePrintMarkup => "";
-
-            protected override Task<bool> AssociatePurchaseWithSatoriReaderUserAccount(InAppBillingPurchase purchase) => Task.FromResult(false);
-
-            protected override Task<IEnumerable<PaymentProviderPlan>> GetSatoriReaderPlansAsync() => Task.FromResult<IEnumerable<PaymentProviderPlan>>(new List<PaymentProviderPlan>());
-        }
-
         class CountingComponent : IUpgradeableComponent
         {
             public List<int> Steps { get; } = new List<int>();
