@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 
 namespace QuaviLio.Meltetec.Common
@@ -19,14 +21,47 @@ namespace QuaviLio.Meltetec.Common
             return text.Where(IsKanji).Distinct().Select(c => c.ToString()).ToList();
         }
 
+        #region Named sets
+
         /// <summary>
-        /// The kanji of a named set, as one string.
+        /// The embedded data/kanji-sets.txt: a line per set, its name, a tab, and the kanji it adds
+        /// to the set before it in its block of KanjiNamedSet.
+        /// </summary>
+        private static readonly string KANJI_SETS_RESOURCE_NAME = "QuaviLio.Meltetec.Common.kanji-sets.txt";
+
+        private static readonly Lazy<Dictionary<KanjiNamedSet, string>> namedSetKanji = new Lazy<Dictionary<KanjiNamedSet, string>>(LoadNamedSetKanji);
+
+        /// <summary>
+        /// The kanji of a named set, as one string. A set holds the earlier sets of its block
+        /// (school year 3 holds years 1-3, N3 holds N5-N3, Frequency1000 the 1000 most frequent).
+        /// A set the data file has no line for (None, Custom, NotSet and the sets no source
+        /// covers) gives an empty string.
         /// </summary>
         public static string GetKanjiByNamedSet(KanjiNamedSet set)
         {
-            // The named sets need a data file that is not written yet.
-            throw new System.NotImplementedException("The kanji of the named sets are not available yet.");
+            var sets = namedSetKanji.Value;
+            if (!sets.ContainsKey(set))
+            {
+                return "";
+            }
+
+            int block = (int)set / 100;
+            return string.Concat(sets.Where(s => (int)s.Key / 100 == block && s.Key <= set).OrderBy(s => s.Key).Select(s => s.Value));
         }
+
+        private static Dictionary<KanjiNamedSet, string> LoadNamedSetKanji()
+        {
+            using (var stream = typeof(KanjiUtilities).Assembly.GetManifestResourceStream(KANJI_SETS_RESOURCE_NAME))
+            using (var reader = new StreamReader(stream))
+            {
+                return reader.ReadToEnd().Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Where(line => !line.StartsWith("#"))
+                    .Select(line => line.Split('\t'))
+                    .ToDictionary(parts => Enum.Parse<KanjiNamedSet>(parts[0]), parts => parts[1]);
+            }
+        }
+
+        #endregion
 
         /// <summary>
         /// How much of the word's kanji is in knownKanji: All, Some or None, and NotApplicable
