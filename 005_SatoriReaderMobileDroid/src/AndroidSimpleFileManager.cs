@@ -32,13 +32,12 @@ namespace SatoriReaderMobile.Droid
             switch (type)
             {
                 case SimpleFileManagerStorageType.Persistent:
+                // Every overload without a storage type passes Default.
+                case SimpleFileManagerStorageType.Default:
                     return persistentRoot;
                 case SimpleFileManagerStorageType.Temp:
                     return tempRoot;
                 case SimpleFileManagerStorageType.Clearable:
-                // Both clearable kinds share one folder, so files of both kinds are cleared
-                // together.
-                case SimpleFileManagerStorageType.ClearableNotBackedUp:
                     return clearableRoot;
                 default:
                     throw new Exception("Unknown storage type: " + type.ToString());

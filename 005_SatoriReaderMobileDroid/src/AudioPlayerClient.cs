@@ -90,9 +90,9 @@ namespace SatoriReaderMobile.Droid
                         }
                         else if (state.State == PlaybackStateCompat.StateBuffering)
                         {
-                            // Buffering is reported as NotPlaying, so a later playing or paused
+                            // Buffering is reported as Loading, so a later playing or paused
                             // state passes the check below and raises AudioLoaded again.
-                            internalState = AudioPlayerState.NotPlaying;
+                            internalState = AudioPlayerState.Loading;
                         }
 
                         // Position and rate are taken from every playback state update, including
@@ -101,7 +101,7 @@ namespace SatoriReaderMobile.Droid
                         this.playbackRate = state.PlaybackSpeed;
 
                         // Workaround for cases when initial AudioLoaded event is missed.
-                        if (this.state == AudioPlayerState.NotPlaying && internalState != AudioPlayerState.NotPlaying)
+                        if (this.state == AudioPlayerState.Loading && internalState != AudioPlayerState.Loading)
                         {
                             InvokeAudioLoadedEvent();
                         }
@@ -120,8 +120,8 @@ namespace SatoriReaderMobile.Droid
                         instanceCode = metadata.GetString("INSTANCE_CODE");
 
                         string modeString = metadata.GetString("PLAYBACK_MODE");
-                        // A missing or unknown mode string falls back to Series.
-                        mode = EnumUtilities.ParseOrDefault<AudioPlayerMode>(modeString, AudioPlayerMode.Series);
+                        // A missing or unknown mode string falls back to Continuous.
+                        mode = EnumUtilities.ParseOrDefault<AudioPlayerMode>(modeString, AudioPlayerMode.Continuous);
 
                         // A zero or negative duration is taken to mean no audio is loaded, so
                         // state and position are reset rather than left from the previous track.
@@ -129,7 +129,7 @@ namespace SatoriReaderMobile.Droid
                         // state update arrives.
                         if (duration <= 0)
                         {
-                            this.state = AudioPlayerState.NotPlaying;
+                            this.state = AudioPlayerState.Loading;
                             position = 0;
                         }
                         else

@@ -15,7 +15,7 @@ using Android.Webkit;
 using QuaviLio.Meltetec.Common;
 using Java.Lang;
 using Newtonsoft.Json;
-using SatoriReaderMobile.Engine.Utilities;
+using Constants = QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 using AndroidX.Core.App;
 using System.Timers;
 using QuaviLio.SatoriReader.Mobile;
@@ -414,11 +414,11 @@ namespace SatoriReaderMobile.Droid
                 activityIntent.AddFlags(ActivityFlags.NewTask | ActivityFlags.ClearTop);
                 // The extra tells the activity which article to return to. Its key depends on the
                 // mode.
-                if (mode == AudioPlayerMode.SingleArticle)
+                if (mode == AudioPlayerMode.Single)
                 {
                     activityIntent.PutExtra(BrowserActivity.INTENT_RETURN_FROM_NOW_PLAYING_NOTIFICATION_FOR_SINGLE_ARTICLE_CODE, item.InstanceCode);
                 }
-                else if (mode == AudioPlayerMode.ContinuousArticle)
+                else if (mode == AudioPlayerMode.Continuous)
                 {
                     activityIntent.PutExtra(BrowserActivity.INTENT_RETURN_FROM_NOW_PLAYING_NOTIFICATION_FOR_CONTINUOUS_ARTICLE_CODE, item.InstanceCode);
                 }
@@ -682,7 +682,7 @@ namespace SatoriReaderMobile.Droid
                 // Compact view indices refer to action order. In single mode {0,1} are skip back
                 // and play/pause. In continuous mode {1,2} select the same two, past the
                 // previous-episode action.
-                if (this.mode == AudioPlayerMode.SingleArticle)
+                if (this.mode == AudioPlayerMode.Single)
                 {
                     builder = builder.AddAction(skipBackAction)
                     .AddAction(playAction)
@@ -694,7 +694,7 @@ namespace SatoriReaderMobile.Droid
                         .SetCancelButtonIntent(AndroidX.Media.Session.MediaButtonReceiver.BuildMediaButtonPendingIntent(this, PlaybackStateCompat.ActionStop))
                     );
                 }
-                else if (this.mode == AudioPlayerMode.ContinuousArticle)
+                else if (this.mode == AudioPlayerMode.Continuous)
                 {
                     builder = builder.AddAction(previousTrackAction)
                     .AddAction(skipBackAction)
@@ -790,7 +790,7 @@ namespace SatoriReaderMobile.Droid
                 PlaybackStateCompat.ActionRewind |
                 PlaybackStateCompat.ActionFastForward;
 
-            if (this.mode == AudioPlayerMode.ContinuousArticle)
+            if (this.mode == AudioPlayerMode.Continuous)
             {
                 actions = actions
                     | PlaybackStateCompat.ActionSkipToNext

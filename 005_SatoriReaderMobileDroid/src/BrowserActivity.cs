@@ -26,16 +26,9 @@ using Android.Widget;
 using Xamarin.Essentials;
 using Android.Support.V4.Media;
 using Android.Net;
-using QuaviLio.SatoriReader.Engine;
 using QuaviLio.SatoriReader.Mobile;
-using QuaviLio.SatoriReader.Mobile.Engine.SubscriptionManager;
-using QuaviLio.SatoriReader.Mobile.Interfaces;
-using QuaviLio.SatoriReader.Mobile.Javascript;
-using QuaviLio.SatoriReader.Mobile.Renders;
-using QuaviLio.SatoriReader.Mobile.Resources;
-using QuaviLio.SatoriReader.Mobile.Utils;
 using QuaviLio.Meltetec.Common;
-using QuaviLio.Meltetec.Common.Localization;
+using Constants = QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 
 namespace SatoriReaderMobile.Droid
 {
@@ -311,7 +304,7 @@ namespace SatoriReaderMobile.Droid
                 var nowPlayingReturnIntentCode = intent.GetStringExtra(INTENT_RETURN_FROM_NOW_PLAYING_NOTIFICATION_FOR_SINGLE_ARTICLE_CODE);
 
                 // A data URI takes priority over every extra. The protocol URL extra then beats
-                // the now-playing return code, and the current history item comes before Home.
+                // the now-playing return code, and the current history item comes before Welcome.
                 if (HasSpecialIntent(intent))
                 {
                     content = await GetSpecialIntentContentAsync(intent);
@@ -324,7 +317,7 @@ namespace SatoriReaderMobile.Droid
                 {
                     var parameters = new Dictionary<string, string>();
                     parameters.Add(PageParameters.ARTICLE_INSTANCE_CODE, nowPlayingReturnIntentCode);
-                    content = await contentManager.RenderWebContent(PageIdentifier.SingleArticle, parameters);
+                    content = await contentManager.RenderWebContent(PageIdentifier.Article, parameters);
                 }
                 else if (navigationManager.Current != null)
                 {
@@ -334,7 +327,7 @@ namespace SatoriReaderMobile.Droid
                 }
                 else
                 {
-                    content = await contentManager.RenderWebContent(PageIdentifier.Home);
+                    content = await contentManager.RenderWebContent(PageIdentifier.Welcome);
                 }
             }
             catch (Exception ex)
@@ -345,9 +338,9 @@ namespace SatoriReaderMobile.Droid
                 }
                 catch { }
 
-                // Any render failure falls back to the Home page. If that render throws too, the
+                // Any render failure falls back to the Welcome page. If that render throws too, the
                 // exception propagates to the caller.
-                content = await contentManager.RenderWebContent(PageIdentifier.Home);
+                content = await contentManager.RenderWebContent(PageIdentifier.Welcome);
             }
 
             return content;
@@ -374,7 +367,7 @@ namespace SatoriReaderMobile.Droid
             {
                 if (navigationManager.Current != null)
                 {
-                    if (navigationManager.Current.PageIdentifier == PageIdentifier.SingleArticle)
+                    if (navigationManager.Current.PageIdentifier == PageIdentifier.Article)
                     {
                         if (navigationManager.Current.Parameters.ContainsKey(PageParameters.ARTICLE_INSTANCE_CODE))
                         {
@@ -400,7 +393,7 @@ namespace SatoriReaderMobile.Droid
             {
                 if (navigationManager.Current != null)
                 {
-                    if (navigationManager.Current.PageIdentifier == PageIdentifier.ActiveReview)
+                    if (navigationManager.Current.PageIdentifier == PageIdentifier.ReviewSrs)
                     {
                         // return back early if the user is just returning back from the audio player notification
                         return true;
@@ -435,7 +428,7 @@ namespace SatoriReaderMobile.Droid
                 parameters[PageParameters.VERIFICATION_TOKEN] = token;
                 parameters[PageParameters.IS_NEW_USER] = isNewUser;
 
-                var content = await contentManager.RenderWebContent(PageIdentifier.VerifyEmailLinkActivation, parameters);
+                var content = await contentManager.RenderWebContent(PageIdentifier.VerifyEmailAddress, parameters);
                 return content;
             }
             else if (uri.ToString().ToLowerInvariant().Contains("/signin/magic"))
@@ -446,22 +439,22 @@ namespace SatoriReaderMobile.Droid
                 var parameters = new Dictionary<string, string>();
                 parameters[PageParameters.MAGIC_TOKEN] = token;
 
-                var content = await contentManager.RenderWebContent(PageIdentifier.MagicSignInLinkActivation, parameters);
+                var content = await contentManager.RenderWebContent(PageIdentifier.SignInMagic, parameters);
                 return content;
             }
             else if (uri.ToString().ToLowerInvariant().Contains("/subscribe"))
             {
-                // it's a purchase link -> take the user to the account page
-                var target = new PageReference(PageIdentifier.AccountStatus);
-                // Subscription links set a pending target on the main history and render Home.
+                // it's a purchase link -> take the user to the subscribe page
+                var target = new PageReference(PageIdentifier.Subscribe);
+                // Subscription links set a pending target on the main history and render Welcome.
                 // This is done even when the current activity is modal.
                 NavigationManager.Main.Target = target;
 
-                var content = await contentManager.RenderWebContent(PageIdentifier.Home);
+                var content = await contentManager.RenderWebContent(PageIdentifier.Welcome);
                 return content;
             }
 
-            var defaultContent = await contentManager.RenderWebContent(PageIdentifier.Home);
+            var defaultContent = await contentManager.RenderWebContent(PageIdentifier.Welcome);
             return defaultContent;
         }
 

@@ -108,7 +108,7 @@ namespace SatoriReaderMobile.Droid
                     string modeStr = extras.GetString("PLAYBACK_MODE");
                     // An absent or unrecognised PLAYBACK_MODE falls back to the enum's default
                     // value.
-                    AudioPlayerMode mode = EnumUtilities.ParseOrDefault<AudioPlayerMode>(modeStr);
+                    AudioPlayerMode mode = EnumUtilities.ParseOrDefault<AudioPlayerMode>(modeStr, default);
                     // Missing extras read as 0 or false, so an omitted index starts at the first
                     // track.
                     int idx = extras.GetInt("INITIAL_TRACK_INDEX");

@@ -1,6 +1,5 @@
 namespace SatoriReaderMobile.Droid
 {
-	[System.CodeDom.Compiler.GeneratedCodeAttribute("Xamarin.Android.Build.Tasks", "13.2.1.111")]
 	public partial class Resource
 	{
 		public partial class Color

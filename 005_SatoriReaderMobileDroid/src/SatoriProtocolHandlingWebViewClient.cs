@@ -88,7 +88,7 @@ namespace SatoriReaderMobile.Droid
 					var m = regexValidateAssistingPersonaDiscussion.Match (url);
 					var id = m.Groups [2].Value;
 
-					var nav = HtmlRenderHelpers.GenerateNavigationUrl (PageIdentifier.APDiscussion,
+					var nav = HtmlRenderHelpers.GenerateNavigationUrl (PageIdentifier.DiscussionSpecial,
 						PageParameters.DISCUSSION_TOPIC_NAME, id,
 						PageParameters.DISCUSSION_HIGHLIGHTED_COMMENT_ID, highlightedCommentId
 					);

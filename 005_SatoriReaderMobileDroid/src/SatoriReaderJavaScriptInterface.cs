@@ -7,7 +7,6 @@ using Android.Content;
 using Android.Media;
 using Plugin.InAppBilling;
 using Java.Util;
-using QuaviLio.SatoriReaderEngine;
 using Android.Runtime;
 using Java.Interop;
 

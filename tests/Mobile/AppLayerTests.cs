@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Threading.Tasks;
+using Android.App;
 using Newtonsoft.Json;
 using QuaviLio.Meltetec.Common;
 using QuaviLio.SatoriReader.Mobile;
 using QuaviLio.SatoriReader.Mobile.Engine;
-using QuaviLio.Tests.Engine;
+using SatoriReaderMobile.Droid;
 using Xunit;
 using Constants = QuaviLio.SatoriReader.Mobile.Engine.Utilities.Constants;
 
@@ -94,25 +96,28 @@ namespace QuaviLio.Tests.Mobile
         }
 
         /// <summary>
-        /// The application on a fresh temp folder; signed in means a session saved by an earlier run.
+        /// The application as BrowserActivity makes it, on a fresh device storage folder; signed in
+        /// means a session saved by an earlier run.
         /// </summary>
         public static async Task<SatoriReaderApplication> CreateApplicationAsync(bool signedIn)
         {
-            var files = new TempFileManager();
+            Environment.SetEnvironmentVariable("ANDROID_EXTERNAL_STORAGE", Path.Combine(Path.GetTempPath(), "satori-tests-" + Guid.NewGuid().ToString("N")));
+            var files = new AndroidSimpleFileManager(Application.Context);
             if (signedIn)
             {
                 var session = new UserSession { UserID = "user-1", EmailAddress = "user@example.test", Token = "token", Expires = DateTimeOffset.UtcNow.AddDays(1) };
                 await files.WriteAllTextAsync(JsonConvert.SerializeObject(session), "current.json", Constants.Directories.SESSIONS_DIRECTORY_NAME);
             }
 
-            var logger = new SimpleFileLogger(files);
-            return await SatoriReaderApplication.CreateAsync(files, new TestEnvironment(), new BillingSubscriptionManager(logger), logger);
+            var environment = new AndroidEnvironment(Application.Context);
+            var logger = await AndroidLogger.CreateAsync(files, environment.BuildNumber);
+            return await SatoriReaderApplication.CreateAsync(files, environment, new AndroidSubscriptionManager(logger), logger);
         }
 
         /// <summary>
         /// The script's ajax answer: the JSON text handed to the page, parsed as the page does.
         /// </summary>
-        static dynamic ReadResult(string script, string requestID = null)
+        public static dynamic ReadResult(string script, string requestID = null)
         {
             var prefix = "AjaxHelper.onSimulatedRestCallComplete(";
             var arguments = script.Substring(script.IndexOf(prefix) + prefix.Length);
@@ -124,17 +129,6 @@ namespace QuaviLio.Tests.Mobile
             var responseText = arguments.Substring(arguments.IndexOf(", 200, ") + 7);
             responseText = responseText.Substring(0, responseText.LastIndexOf("); }"));
             return JsonConvert.DeserializeObject(JsonConvert.DeserializeObject<string>(responseText));
-        }
-
-        class TestEnvironment : IEnvironment
-        {
-            public string BuildNumber => "test";
-            public Platform Platform => Platform.Android;
-            public bool CanUseNativeAudioPlayer => true;
-            public bool CanChangeAudioPlaybackSpeedWithNativeAudioPlayer => true;
-            public bool SystemThemeIsAvailable => false;
-            public string SystemThemeRequirementsMessage => "";
-            public Theme SystemTheme => Theme.Light;
         }
     }
 }
