@@ -153,7 +153,8 @@ PageParameters.SUBSCRIPTION_PROVIDER_NAME, "{PROVIDER}"));
             
             #line default
             #line hidden
-WriteLiteral("\";\r\n        var url = urlTemplate.replace(\"{PROVIDER}\", provider);\r\n        Na" +
+// The generated url holds the placeholder url-encoded.
+WriteLiteral("\";\r\n        var url = urlTemplate.replace(encodeURIComponent(\"{PROVIDER}\"), provider);\r\n        Na" +
 "vigationHelper.navigate(url);\r\n    }\r\n\r\n    function changePassword() {\r\n\r\n        v" +
 "ar result = document.getElementById(\"change-password-result\");\r\n        var button" +
 " = document.getElementById(\"change-password-button\");\r\n\r\n        var currentPasswor" +
