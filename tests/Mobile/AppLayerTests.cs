@@ -96,12 +96,16 @@ namespace QuaviLio.Tests.Mobile
         }
 
         /// <summary>
-        /// The application as BrowserActivity makes it, on a fresh device storage folder; signed in
-        /// means a session saved by an earlier run.
+        /// The application as BrowserActivity makes it, on a fresh device storage folder (or, for
+        /// sameDevice, the last one: the app started again); signed in means a session saved by an
+        /// earlier run.
         /// </summary>
-        public static async Task<SatoriReaderApplication> CreateApplicationAsync(bool signedIn)
+        public static async Task<SatoriReaderApplication> CreateApplicationAsync(bool signedIn, bool sameDevice = false)
         {
-            Environment.SetEnvironmentVariable("ANDROID_EXTERNAL_STORAGE", Path.Combine(Path.GetTempPath(), "satori-tests-" + Guid.NewGuid().ToString("N")));
+            if (!sameDevice)
+            {
+                Environment.SetEnvironmentVariable("ANDROID_EXTERNAL_STORAGE", Path.Combine(Path.GetTempPath(), "satori-tests-" + Guid.NewGuid().ToString("N")));
+            }
             var files = new AndroidSimpleFileManager(Application.Context);
             if (signedIn)
             {
