@@ -103,6 +103,12 @@ namespace QuaviLio.SatoriReader.StandInServer
             return this.hierarchyJsonByBaseUrl.GetOrAdd(baseUrl, url =>
             {
                 var hierarchy = ArticleHierarchy.Build(this.ArticleSeries, ArticleHierarchy.ResourceVisibility.Public, url + SERIES_IMAGE_PATH, url + SET_IMAGE_PATH);
+                // The public copies leave out the sets' instance codes, which the app reads to keep
+                // a bookmarked episode's picture.
+                foreach (var set in hierarchy.ArticleSeries.SelectMany(s => s.ArticleSets))
+                {
+                    set.InstanceCodes = set.Instances.Select(i => i.Code).ToList();
+                }
                 hierarchy.Contributors = this.Contributors;
                 var json = JsonConvert.SerializeObject(hierarchy, SerializationUtilities.GetGlobalJsonSettings(false));
                 var etag = "\"" + Convert.ToHexString(SHA256.HashData(Encoding.UTF8.GetBytes(json))).ToLowerInvariant() + "\"";
