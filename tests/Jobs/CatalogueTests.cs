@@ -46,6 +46,12 @@ namespace QuaviLio.Tests.Jobs
             var series = HtmlRenderHelpers.GenerateNavigationUrl(PageIdentifier.Series);
             Assert.Contains("setTimeout(function () { NavigationHelper.navigate(\"" + series + "\"); }, 1000);", html);
             Assert.True(application.Engine.SyncManager.BackgroundSyncEnabled);
+
+            // A pending Subscribe target is where an unpaid user goes instead.
+            NavigationManager.Main.Target = new PageReference(PageIdentifier.Subscribe);
+            var (again, _) = await ShowSynchronizePageAsync(application);
+            Assert.Contains("NavigationHelper.navigate(\"" + HtmlRenderHelpers.GenerateNavigationUrl(PageIdentifier.Subscribe) + "\"); }, 1000);", again);
+            await NavigationManager.Main.ClearAsync();
             application.Engine.SyncManager.BackgroundSyncEnabled = false;
         }
 
@@ -163,6 +169,7 @@ namespace QuaviLio.Tests.Jobs
             // The page asks for the missing picture, which is then fetched to the device.
             var image = await ApiAsync("get", "urls/images/set/hibi-2");
             Assert.True((bool)image.success);
+            Assert.Equal(HtmlRenderHelpers.GetFullExternalImagePath("hibi-2.svg"), (string)image.result);
             Assert.True(File.Exists((string)image.result));
 
             Assert.True((bool)(await ApiAsync("put", "preferences/favorite-series/add/hibi")).success);
