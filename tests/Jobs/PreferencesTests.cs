@@ -7,6 +7,7 @@ using Android.Content.Res;
 using QuaviLio.Meltetec.Common;
 using QuaviLio.SatoriReader.Mobile;
 using QuaviLio.SatoriReader.Mobile.Engine;
+using QuaviLio.Tests.Android;
 using QuaviLio.Tests.Mobile;
 using QuaviLio.Tests.Server;
 using Xunit;
@@ -237,7 +238,7 @@ namespace QuaviLio.Tests.Jobs
             content = await application.Content.RenderWebContent(PageIdentifier.Welcome);
             Assert.Equal(PageIdentifier.Synchronize, content.PageIdentifier);
             Assert.Contains("{ level: \"info\"", content.Html);
-            await WaitForAsync(() => engine.SyncManager.HasCompletedSyncSuccessfully);
+            BrowserActivityTests.WaitFor(() => engine.SyncManager.HasCompletedSyncSuccessfully);
             Assert.True((bool)(await CallAsync("put", "logging-level/verbose")).success);
             Assert.Contains("{ level: \"verbose\"", await ArticleHtmlAsync(application));
         }
@@ -280,16 +281,6 @@ namespace QuaviLio.Tests.Jobs
         {
             var body = "{\"sources\":[{\"name\":\"" + source + "\",\"apiKey\":\"" + apiKey + "\",\"filter\":" + level + "}]}";
             return "kanji-import-settings#1/" + Uri.EscapeDataString(body);
-        }
-
-        static async Task WaitForAsync(Func<bool> condition)
-        {
-            var giveUp = DateTime.UtcNow.AddMinutes(2);
-            while (!condition() && DateTime.UtcNow < giveUp)
-            {
-                await Task.Delay(50);
-            }
-            Assert.True(condition());
         }
 
         /// <summary>A page script's call to /api/preferences/PATH, answered as the page reads it.</summary>
