@@ -321,6 +321,13 @@ namespace QuaviLio.SatoriReader.Mobile
                     body = new DiscussionSpecial();
                     break;
 
+                case PageIdentifier.ErrorInvalid:
+                    // Shown again from the history, as the error result put it there.
+                    model = new ErrorInvalidPageViewModel(this.engine);
+                    layout = new _Layout();
+                    body = new ErrorInvalidPage();
+                    break;
+
                 case PageIdentifier.Logs:
                     model = new LogsPageViewModel(this.engine);
                     layout = new _Layout();

@@ -261,7 +261,7 @@ namespace QuaviLio.Tests.Jobs
         /// A new user signed up on a fresh app, the download setting chosen as the Device Settings
         /// page does, then the Synchronize page shown to the end of its sync.
         /// </summary>
-        async Task<(SatoriReaderApplication, string, List<StatusManager.Status>)> StartSyncedUserAsync(string downloadSetting)
+        internal async Task<(SatoriReaderApplication, string, List<StatusManager.Status>)> StartSyncedUserAsync(string downloadSetting)
         {
             this.server.PointAtServer();
             var application = await AppLayerTests.CreateApplicationAsync(signedIn: false);
@@ -278,7 +278,7 @@ namespace QuaviLio.Tests.Jobs
         /// Renders the Synchronize page, opens its status channel as its script does and returns
         /// the page and the statuses it is sent up to the sync's last.
         /// </summary>
-        static async Task<(string, List<StatusManager.Status>)> ShowSynchronizePageAsync(SatoriReaderApplication application)
+        internal static async Task<(string, List<StatusManager.Status>)> ShowSynchronizePageAsync(SatoriReaderApplication application)
         {
             var content = await application.Content.RenderWebContent(PageIdentifier.Synchronize);
             Assert.Equal(PageIdentifier.Synchronize, content.PageIdentifier);
@@ -320,13 +320,13 @@ namespace QuaviLio.Tests.Jobs
         }
 
         /// <summary>A page script's call, answered as the page reads it.</summary>
-        static async Task<dynamic> ApiAsync(string verb, string path, string body = null)
+        internal static async Task<dynamic> ApiAsync(string verb, string path, string body = null)
         {
             var url = "satori://api/" + verb + "/" + path + "#1" + (body == null ? "" : "/" + Uri.EscapeDataString(body));
             return AppLayerTests.ReadResult(await SatoriProtocolHandler.HandleRestApiCallAsync(url));
         }
 
-        static async Task<string[]> ListAsync(SatoriReaderEngine engine, string directory)
+        internal static async Task<string[]> ListAsync(SatoriReaderEngine engine, string directory)
         {
             var files = await engine.FileManager.GetFilesAsync(directory);
             return files.Select(f => Path.GetFileName(f)).Where(f => !f.EndsWith(".chk")).OrderBy(f => f, StringComparer.Ordinal).ToArray();

@@ -28,12 +28,14 @@ namespace QuaviLio.Tests.Server
     {
         public StringWriter Mail { get; } = new StringWriter();
         public string BaseUrl { get; private set; }
+        /// <summary>The server's state as it writes it after each change.</summary>
+        public string StateFile { get; private set; }
         private WebApplication app;
 
         public async Task InitializeAsync()
         {
-            var stateFile = Path.Combine(Path.GetTempPath(), "satori-tests-" + Guid.NewGuid().ToString("N"), "state.json");
-            this.app = Program.CreateApp(new[] { "--urls", "http://127.0.0.1:0", "--StateFile", stateFile }, this.Mail);
+            this.StateFile = Path.Combine(Path.GetTempPath(), "satori-tests-" + Guid.NewGuid().ToString("N"), "state.json");
+            this.app = Program.CreateApp(new[] { "--urls", "http://127.0.0.1:0", "--StateFile", this.StateFile }, this.Mail);
             await this.app.StartAsync();
             this.BaseUrl = this.app.Urls.First();
         }
