@@ -8,6 +8,8 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Routing;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using QuaviLio.DataSyncFramework;
 
 namespace QuaviLio.SatoriReader.StandInServer
@@ -104,6 +106,9 @@ namespace QuaviLio.SatoriReader.StandInServer
     /// </summary>
     public class MasterSyncItem : ISyncItem
     {
+        private static readonly string ACTIVITY_SCORE = "UserActivityScore";
+        private static readonly string ACTIVITY_SCORE_INCREMENT = "UserActivityScoreIncrement";
+
         private readonly ServerState state;
 
         public MasterSyncItem(ServerState state, string name, int defaultOrder)
@@ -124,6 +129,11 @@ namespace QuaviLio.SatoriReader.StandInServer
         {
             lock (this.state.Lock)
             {
+                if (this.Name == ACTIVITY_SCORE_INCREMENT)
+                {
+                    this.AddToActivityScore(change);
+                    return Task.FromResult(DataSyncOperation.Ignore);
+                }
                 var records = this.GetRecords(change.UserID);
                 var existing = records.FirstOrDefault(r => r.SyncItemName == this.Name && r.RecordID == change.RecordID);
                 if (change.Operation == DataSyncOperation.Create || change.Operation == DataSyncOperation.Update)
@@ -200,6 +210,34 @@ namespace QuaviLio.SatoriReader.StandInServer
         public Task NotifyChangeAsync<T>(string userID, T item, DataSyncOperation operation, int order)
         {
             return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Increments are send-only: the master adds one to the user's score record of its day and
+        /// logs that record's new total for the user's other devices.
+        /// </summary>
+        private void AddToActivityScore(DataSyncChange change)
+        {
+            var increment = JObject.Parse(change.Payload);
+            var date = increment["date"].ToObject<DateTimeOffset>().ToString("yyyy-MM-dd");
+            var recordID = $"{ACTIVITY_SCORE}_{change.UserID}_{date}";
+            var records = this.GetRecords(change.UserID);
+            var record = records.FirstOrDefault(r => r.SyncItemName == ACTIVITY_SCORE && r.RecordID == recordID);
+            if (record == null)
+            {
+                record = new SyncRecord { SyncItemName = ACTIVITY_SCORE, RecordID = recordID, Payload = JsonConvert.SerializeObject(new { UserID = change.UserID, date, score = 0.0 }) };
+                records.Add(record);
+            }
+            var score = JObject.Parse(record.Payload);
+            score["score"] = (double)score["score"] + (double)increment["Amount"];
+            record.Payload = score.ToString(Formatting.None);
+
+            foreach (var earlier in this.state.SyncChanges.Where(c => c.Change.UserID == change.UserID && c.Change.RecordID == recordID))
+            {
+                earlier.Change.Operation = DataSyncOperation.Deleted;
+            }
+            var total = new DataSyncChange { SourceID = change.SourceID, ChangeID = Guid.NewGuid().ToString(), RecordID = recordID, UserID = change.UserID, Operation = DataSyncOperation.Update, SyncItemName = ACTIVITY_SCORE, Payload = record.Payload, WhenOccurred = change.WhenOccurred };
+            this.state.SyncChanges.Add(new AcceptedChange { Change = total, WhenAccepted = DateTimeOffset.UtcNow });
         }
 
         private List<SyncRecord> GetRecords(string userID)

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Android.Content.Res;
+using Newtonsoft.Json;
 using QuaviLio.Meltetec.Common;
 using QuaviLio.SatoriReader.Mobile;
 using QuaviLio.SatoriReader.Mobile.Engine;
@@ -36,6 +37,8 @@ namespace QuaviLio.Tests.Jobs
             var theme = string.Format(P.DEVICE_THEME_FOR_USER_ID_FORMAT_STRING, userID);
             var options = new SyncManagerSyncOptions { ForceUserDataSync = true, PreferFastSync = true };
             Assert.Equal(SyncManagerProgress.SyncStatus.CompletedSuccessfully, (await StandInServerFixture.SyncAsync(engine, options)).Status);
+            // Reading an article adds to the day's activity score, which syncs too.
+            await ArticleHtmlAsync(application);
 
             // Category, value sent, value stored (under the key; device keys are marked), and
             // whether the Preferences page has a control for it.
@@ -99,6 +102,10 @@ namespace QuaviLio.Tests.Jobs
                 else
                     Assert.Equal(stored, otherPreferences.GetValueOrDefault(key));
             }
+            var week = (DateTimeOffset.UtcNow.AddDays(-7), DateTimeOffset.UtcNow.AddDays(1));
+            var scores = await engine.DataStore.UserHistory.GetUserActivityScoresByDateAsync(userID, week.Item1, week.Item2);
+            Assert.NotEmpty(scores);
+            Assert.Equal(JsonConvert.SerializeObject(scores), JsonConvert.SerializeObject(await other.DataStore.UserHistory.GetUserActivityScoresByDateAsync(userID, week.Item1, week.Item2)));
         }
 
         [Fact]
