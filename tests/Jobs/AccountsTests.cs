@@ -294,7 +294,7 @@ namespace QuaviLio.Tests.Jobs
 
         #region Helpers
 
-        static string NewEmailAddress()
+        internal static string NewEmailAddress()
         {
             return "reader-" + Guid.NewGuid().ToString("N") + "@mail.example";
         }
@@ -306,14 +306,14 @@ namespace QuaviLio.Tests.Jobs
         }
 
         /// <summary>The page's ajax call through SatoriProtocolHandler, and its parsed answer.</summary>
-        static async Task<dynamic> CallAsync(string verb, string path, object body)
+        internal static async Task<dynamic> CallAsync(string verb, string path, object body)
         {
             var url = "satori://api/" + verb + "/" + path + "#1" + (body == null ? "" : "/" + Uri.EscapeDataString(JsonConvert.SerializeObject(body)));
             return AppLayerTests.ReadResult(await SatoriProtocolHandler.HandleRestApiCallAsync(url));
         }
 
         /// <summary>Starts BrowserActivity with the intent and returns its web view once a page shows.</summary>
-        static WebView Launch(Intent intent)
+        internal static WebView Launch(Intent intent)
         {
             var activity = Activity.Launch(intent);
             var webView = activity.FindViewById<WebView>(Resource.Id.web_view);
@@ -322,7 +322,7 @@ namespace QuaviLio.Tests.Jobs
         }
 
         /// <summary>The call a status page's script makes once it is ready.</summary>
-        static void OpenStatusChannel(WebView webView, string channelID)
+        internal static void OpenStatusChannel(WebView webView, string channelID)
         {
             webView.CallJavascriptInterface("SatoriReaderJavaScriptInterface", "HandleSatoriProtocolCall", "satori://api/post/status/open-channel-requests/" + channelID + "#1");
         }
