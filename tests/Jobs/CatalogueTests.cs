@@ -307,7 +307,7 @@ namespace QuaviLio.Tests.Jobs
             return (content.Html, statuses);
         }
 
-        static async Task<string> RenderAsync(SatoriReaderApplication application, PageIdentifier page, params string[] parameters)
+        internal static async Task<string> RenderAsync(SatoriReaderApplication application, PageIdentifier page, params string[] parameters)
         {
             var dictionary = new Dictionary<string, string>();
             for (int i = 0; i < parameters.Length; i += 2)

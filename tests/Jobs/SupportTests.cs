@@ -293,7 +293,7 @@ namespace QuaviLio.Tests.Jobs
         /// Runs the action, waits for the page holding the mark and tells it it has loaded, as its
         /// script would; a further navigation must come over half a second later.
         /// </summary>
-        static async Task ShowAsync(WebView webView, Action action, string mark)
+        internal static async Task ShowAsync(WebView webView, Action action, string mark)
         {
             await Task.Delay(600);
             var before = webView.Html;
