@@ -306,10 +306,9 @@ namespace QuaviLio.Tests.Jobs
         }
 
         /// <summary>The page's ajax call through SatoriProtocolHandler, and its parsed answer.</summary>
-        internal static async Task<dynamic> CallAsync(string verb, string path, object body)
+        internal static Task<dynamic> CallAsync(string verb, string path, object body)
         {
-            var url = "satori://api/" + verb + "/" + path + "#1" + (body == null ? "" : "/" + Uri.EscapeDataString(JsonConvert.SerializeObject(body)));
-            return AppLayerTests.ReadResult(await SatoriProtocolHandler.HandleRestApiCallAsync(url));
+            return CatalogueTests.ApiAsync(verb, path, body == null ? null : JsonConvert.SerializeObject(body));
         }
 
         /// <summary>Starts BrowserActivity with the intent and returns its web view once a page shows.</summary>

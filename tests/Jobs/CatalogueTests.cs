@@ -94,7 +94,7 @@ namespace QuaviLio.Tests.Jobs
 
             // A bookmark brings that episode's text, audio and picture.
             Assert.True((bool)(await ApiAsync("put", "preferences/bookmarked-articles/add/hibi-2-a")).success);
-            await SyncAsync(engine, HIERARCHY_SYNC);
+            await StandInServerFixture.SyncAsync(engine, HIERARCHY_SYNC);
             Assert.Equal(new[] { "hibi-2-a.json" }, await ListAsync(engine, Constants.Directories.CONTENT_DIRECTORY_NAME));
             Assert.Equal(new[] { "hibi-2-a.wav" }, await ListAsync(engine, Constants.Directories.AUDIO_DIRECTORY_NAME));
             Assert.Contains("hibi-2.svg", await ListAsync(engine, Constants.Directories.IMAGES_DIRECTORY_NAME));
@@ -103,16 +103,16 @@ namespace QuaviLio.Tests.Jobs
             // it found on the device is removed.
             Assert.True((bool)(await ApiAsync("put", "preferences/device-download-setting/All")).success);
             await engine.FileManager.WriteAllTextAsync("{}", "tabi-1-a.json", Constants.Directories.CONTENT_DIRECTORY_NAME);
-            await SyncAsync(engine, HIERARCHY_SYNC);
+            await StandInServerFixture.SyncAsync(engine, HIERARCHY_SYNC);
             Assert.Equal(new[] { "hibi-1-a.json", "hibi-2-a.json" }, await ListAsync(engine, Constants.Directories.CONTENT_DIRECTORY_NAME));
             Assert.Equal(new[] { "hibi-1-a.wav", "hibi-2-a.wav" }, await ListAsync(engine, Constants.Directories.AUDIO_DIRECTORY_NAME));
 
             // None keeps what is there, until a clean-up is asked for.
             Assert.True((bool)(await ApiAsync("put", "preferences/device-download-setting/None")).success);
-            await SyncAsync(engine, HIERARCHY_SYNC);
+            await StandInServerFixture.SyncAsync(engine, HIERARCHY_SYNC);
             Assert.Equal(2, (await ListAsync(engine, Constants.Directories.CONTENT_DIRECTORY_NAME)).Length);
             Assert.True((bool)(await ApiAsync("put", "preferences/device-optional-file-purge-requested/true")).success);
-            await SyncAsync(engine, HIERARCHY_SYNC);
+            await StandInServerFixture.SyncAsync(engine, HIERARCHY_SYNC);
             Assert.Empty(await ListAsync(engine, Constants.Directories.CONTENT_DIRECTORY_NAME));
             Assert.Empty(await ListAsync(engine, Constants.Directories.AUDIO_DIRECTORY_NAME));
         }
@@ -209,10 +209,10 @@ namespace QuaviLio.Tests.Jobs
         {
             // The other device is an engine of its own, made before this one's app.
             var other = await this.server.CreateEngineAsync();
-            var email = NewEmailAddress();
+            var email = AccountsTests.NewEmailAddress();
             await this.server.SignUpAndVerifyAsync(other, email, PASSWORD);
             var userID = other.UserManager.CurrentUserSession.UserID;
-            Assert.Equal(SyncManagerProgress.SyncStatus.CompletedSuccessfully, (await SyncAsync(other, HIERARCHY_SYNC)).Status);
+            Assert.Equal(SyncManagerProgress.SyncStatus.CompletedSuccessfully, (await StandInServerFixture.SyncAsync(other, HIERARCHY_SYNC)).Status);
 
             var application = await AppLayerTests.CreateApplicationAsync(signedIn: false);
             await NavigationManager.Main.ClearAsync();
@@ -234,10 +234,10 @@ namespace QuaviLio.Tests.Jobs
             Assert.False(engine.DataSyncManager.HasLocalUnsynchronizedChanges);
 
             await other.DataStore.UserSettings.AddArticleInstanceBookmarkAsync(userID, "hibi-1-a");
-            Assert.Equal(SyncManagerProgress.SyncStatus.CompletedSuccessfully, (await SyncAsync(other, HIERARCHY_SYNC)).Status);
+            Assert.Equal(SyncManagerProgress.SyncStatus.CompletedSuccessfully, (await StandInServerFixture.SyncAsync(other, HIERARCHY_SYNC)).Status);
             Assert.Equal(new[] { "tabi" }, await other.DataStore.UserSettings.GetFavoriteSeriesCodesAsync(userID));
 
-            Assert.Equal(SyncManagerProgress.SyncStatus.CompletedSuccessfully, (await SyncAsync(engine, new SyncManagerSyncOptions { ForceUserDataSync = true })).Status);
+            Assert.Equal(SyncManagerProgress.SyncStatus.CompletedSuccessfully, (await StandInServerFixture.SyncAsync(engine, new SyncManagerSyncOptions { ForceUserDataSync = true })).Status);
             string dashboard = await RenderAsync(application, PageIdentifier.Dashboard);
             Assert.Contains(HtmlRenderHelpers.GenerateNavigationUrl(PageIdentifier.SeriesDetail, P.ARTICLE_SERIES_CODE, "tabi"), dashboard);
             Assert.Contains("雨の朝", dashboard);
@@ -246,16 +246,6 @@ namespace QuaviLio.Tests.Jobs
         #endregion
 
         #region Helpers
-
-        static string NewEmailAddress()
-        {
-            return "reader-" + Guid.NewGuid().ToString("N") + "@mail.example";
-        }
-
-        static Task<SyncManagerProgress> SyncAsync(SatoriReaderEngine engine, SyncManagerSyncOptions options)
-        {
-            return StandInServerFixture.SyncAsync(engine, options);
-        }
 
         /// <summary>
         /// A new user signed up on a fresh app, the download setting chosen as the Device Settings
@@ -266,7 +256,7 @@ namespace QuaviLio.Tests.Jobs
             this.server.PointAtServer();
             var application = await AppLayerTests.CreateApplicationAsync(signedIn: false);
             await NavigationManager.Main.ClearAsync();
-            await this.server.SignUpAndVerifyAsync(application.Engine, NewEmailAddress(), PASSWORD);
+            await this.server.SignUpAndVerifyAsync(application.Engine, AccountsTests.NewEmailAddress(), PASSWORD);
             Assert.True((bool)(await ApiAsync("put", "preferences/device-download-setting/" + downloadSetting)).success);
 
             var (html, statuses) = await ShowSynchronizePageAsync(application);
