@@ -161,8 +161,9 @@ namespace QuaviLio.Tests.Jobs
             Assert.Contains(HtmlRenderHelpers.GenerateNavigationUrl(PageIdentifier.DiscussionSpecial, P.DISCUSSION_TOPIC_NAME, "Questions"), webView.Html);
 
             await Task.Delay(600);
+            int started = Device.StartedActivities.Count;
             webView.TapLink(HtmlRenderHelpers.GenerateNavigationUrl(PageIdentifier.DiscussionExternal, P.DISCUSSION_TOPIC_NAME, "hibi-1-a"));
-            BrowserActivityTests.WaitFor(() => Device.StartedActivities.LastOrDefault()?.Action == Intent.ActionView);
+            BrowserActivityTests.WaitFor(() => Device.StartedActivities.Count > started && Device.StartedActivities.Last().Action == Intent.ActionView);
             Assert.Equal(this.server.BaseUrl + "/discussion/mobile/hibi-1-a?token=" + token, Device.StartedActivities.Last().Data.ToString());
 
             // Without the server the topic's page says it could not load the discussion.
