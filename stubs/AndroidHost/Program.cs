@@ -62,6 +62,9 @@ namespace QuaviLio.SatoriReader.AndroidHost
         private static readonly TimeSpan CHANGE_TIMEOUT = TimeSpan.FromSeconds(15);
         // The app drops a navigation begun within 500 ms of the last; a person is never that quick.
         private static readonly int QUIET_MILLISECONDS = 600;
+        // How long the host waits for quiet (or, while the app works, for a moment's idle) before it
+        // looks again; an app that keeps posting (a playing player's position updates) is shown then.
+        private static readonly TimeSpan SETTLE_TIMEOUT = TimeSpan.FromSeconds(1);
         private static readonly Type LAUNCHER = typeof(BrowserActivity).Assembly.GetTypes()
             .Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
 
@@ -86,7 +89,8 @@ namespace QuaviLio.SatoriReader.AndroidHost
         #region Command Loop
 
         /// <summary>
-        /// Launches the app and runs the commands until quit, the end of input or the app's last activity finishing.
+        /// Launches the app and runs the commands until quit, the end of input or the app's last activity
+        /// finishing with no notification left showing (tapping one starts the app again).
         /// </summary>
         public void Run(TextReader input)
         {
@@ -99,7 +103,7 @@ namespace QuaviLio.SatoriReader.AndroidHost
             });
 
             string line;
-            while (this.screens.Count > 0 && (line = input.ReadLine()) != null)
+            while ((this.screens.Count > 0 || Device.Notifications.Count > 0) && (line = input.ReadLine()) != null)
             {
                 var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
                 if (words.Length == 0)
@@ -125,7 +129,7 @@ namespace QuaviLio.SatoriReader.AndroidHost
         /// </summary>
         private bool Execute(string command, string argument)
         {
-            var webView = this.screens.Last().WebView;
+            var webView = this.screens.LastOrDefault()?.WebView;
             switch (command)
             {
                 case "tap":
@@ -180,10 +184,23 @@ namespace QuaviLio.SatoriReader.AndroidHost
                 var deadline = DateTime.UtcNow + CHANGE_TIMEOUT;
                 while (true)
                 {
-                    Looper.MainLooper.WaitUntilIdle(IDLE_TIMEOUT, QUIET_MILLISECONDS);
+                    // While the app works it is waited for; an app that only keeps posting (a playing
+                    // player) is idle now and then but never quiet, so what it showed is printed and
+                    // the next command read.
+                    bool quiet;
+                    var idleDeadline = DateTime.UtcNow + IDLE_TIMEOUT;
+                    do
+                    {
+                        quiet = Looper.MainLooper.WaitUntilIdle(SETTLE_TIMEOUT, QUIET_MILLISECONDS);
+                    }
+                    while (!quiet && !Looper.MainLooper.WaitUntilIdle(SETTLE_TIMEOUT, 0) && DateTime.UtcNow < idleDeadline);
                     if (this.Report())
                     {
                         expectChange = false;
+                        if (!quiet)
+                        {
+                            break;
+                        }
                     }
                     else if (!expectChange || DateTime.UtcNow > deadline)
                     {
