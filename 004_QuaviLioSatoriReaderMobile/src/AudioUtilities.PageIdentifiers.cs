@@ -11,7 +11,7 @@ namespace QuaviLio.SatoriReader.Mobile
         }
 
         /// <summary>
-        /// The pages that play sentence clips one after another.
+        /// The pages that play a series' articles one after another.
         /// </summary>
         public static bool PageIdentifierIsAnyClipPlayer(PageIdentifier page)
         {

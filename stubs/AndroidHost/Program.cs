@@ -25,13 +25,20 @@ namespace QuaviLio.SatoriReader.AndroidHost
 
         public static void Main(string[] args)
         {
-            var files = args.Length >= 2 && args[0] == "--files" ? args[1] : DEFAULT_FILES_FOLDER;
+            // --files FOLDER names the app's files; --open URI starts the app from a deep link, as a
+            // link tapped on the device while the app is not running does.
+            var options = new Dictionary<string, string>();
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                options[args[i]] = args[i + 1];
+            }
+            var files = options.GetValueOrDefault("--files", DEFAULT_FILES_FOLDER);
             Environment.SetEnvironmentVariable("ANDROID_EXTERNAL_STORAGE", Path.GetFullPath(files));
 
             // The app's own console lines (its log) go to stderr; stdout shows what the device shows.
             var output = Console.Out;
             Console.SetOut(Console.Error);
-            new DeviceHost(output).Run(Console.In);
+            new DeviceHost(output).Run(Console.In, options.GetValueOrDefault("--open"));
         }
     }
 
@@ -92,13 +99,14 @@ namespace QuaviLio.SatoriReader.AndroidHost
         /// Launches the app and runs the commands until quit, the end of input or the app's last activity
         /// finishing with no notification left showing (tapping one starts the app again).
         /// </summary>
-        public void Run(TextReader input)
+        public void Run(TextReader input, string openUri = null)
         {
             this.startedActivities = Device.StartedActivities.Count;
             this.shownDialogs = Device.ShownDialogs.Count;
             this.Do(() =>
             {
-                this.Start(new Intent(Application.Context, LAUNCHER));
+                var launch = new Intent(Application.Context, LAUNCHER);
+                this.Start(openUri == null ? launch : launch.SetData(Android.Net.Uri.Parse(openUri)));
                 return true;
             });
 

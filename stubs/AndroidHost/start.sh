@@ -2,12 +2,17 @@
 # Starts the app with what it needs from stubs/: the stand-in server in the background on a free
 # loopback port, and the example that plays the device (stubs/AndroidHost) in the foreground, reading
 # commands on stdin; the server stops when the host ends. Builds both first.
-# Usage: stubs/AndroidHost/start.sh [--files FOLDER]
-# FOLDER (default ~/.satori-reader-host) keeps the app's files and the server's state between runs.
+# Usage: stubs/AndroidHost/start.sh [--files FOLDER] [--open URI]
+# FOLDER (default ~/.satori-reader-host) keeps the app's files and the server's state between runs;
+# URI, a deep link, starts the app as a link tapped while it is not running does.
 set -eu
 root=$(cd "$(dirname "$0")/../.." && pwd)
 files=$HOME/.satori-reader-host
-if [[ ${1:-} == --files ]]; then files=$2; fi
+open=()
+while (( $# >= 2 )); do
+  case $1 in --files) files=$2 ;; --open) open=(--open "$2") ;; esac
+  shift 2
+done
 mkdir -p "$files"
 files=$(cd "$files" && pwd)
 
@@ -30,4 +35,4 @@ done
 
 SATORI_SERVER_URL_PREFIX=$url WANIKANI_API_URL_PREFIX=$url/wanikani/v2 KANSHUDO_API_URL_PREFIX=$url/kanshudo/api \
   NATIVSHARK_API_URL_PREFIX=$url/nativshark/api \
-  dotnet "$root/stubs/AndroidHost/bin/Debug/net10.0/QuaviLio.SatoriReader.AndroidHost.dll" --files "$files"
+  dotnet "$root/stubs/AndroidHost/bin/Debug/net10.0/QuaviLio.SatoriReader.AndroidHost.dll" --files "$files" "${open[@]}"
