@@ -111,7 +111,7 @@ namespace QuaviLio.Tests.Android
         /// Waits until the app is idle on the UI thread and the condition holds (work on the thread
         /// pool shows only once it posts back to the UI thread).
         /// </summary>
-        public static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition)
         {
             var deadline = DateTime.UtcNow.AddSeconds(30);
             while (!condition() && DateTime.UtcNow < deadline)
