@@ -59,11 +59,11 @@ namespace QuaviLio.Tests.Jobs
             // A navigation within half a second of the last one is dropped, as a double press would be.
             await Task.Delay(600);
             int started = Device.StartedActivities.Count;
-            webView.TapLink(ArticleLink("hibi-2-a", P.SELECTED_SENTENCE_ID, "s2", P.SHOULD_RENDER_ARTICLE_MODALLY, "true"));
+            webView.TapLink(ArticleLink("hibi-2-a", P.SELECTED_SENTENCE_ID, "k2", P.SHOULD_RENDER_ARTICLE_MODALLY, "true"));
             BrowserActivityTests.WaitFor(() => Device.StartedActivities.Count > started);
             Assert.Equal(typeof(ModalBrowserActivity).FullName, Device.StartedActivities.Last().Component.ClassName);
             var modal = AccountsTests.Launch(Device.StartedActivities.Last()).Html;
-            Assert.Contains("articlePresenter.highlight([\"s2\"]);", modal);
+            Assert.Contains("articlePresenter.highlight([\"k2\"]);", modal);
             Assert.Contains("scrollToSelectedSentence();", modal);
             Assert.DoesNotContain("article-breadcrumbs", modal);
         }
@@ -202,7 +202,7 @@ namespace QuaviLio.Tests.Jobs
             clip = (await CatalogueTests.ApiAsync("get", "audio-clips/sentences/inline/hibi-1-a/s2")).result;
             Assert.Equal((local, 3.25, 6.5), ((string)clip.url, (double)clip.startTime, (double)clip.endTime));
 
-            Assert.Equal("Could not retrieve audio clip data.", (string)(await CatalogueTests.ApiAsync("get", "audio-clips/sentences/inline/tabi-1-a/s2")).message);
+            Assert.Equal("Could not retrieve audio clip data.", (string)(await CatalogueTests.ApiAsync("get", "audio-clips/sentences/inline/tabi-1-a/t2")).message);
         }
 
         #endregion

@@ -93,7 +93,7 @@ namespace QuaviLio.Tests.Server
                 Assert.Equal(SyncManagerProgress.SyncStatus.CompletedSuccessfully, (await StandInServerFixture.SyncAsync(engine, options)).Status);
             }
             await first.DataStore.UserReviewCards.AddUserReviewCardsAsync(userID, "entry-ame", "sense-ame", "雨", "rain", "hibi-1-a", "s1", UserReviewCardCreationDirections.JapaneseToEnglishOnly);
-            await second.DataStore.UserReviewCards.AddUserReviewCardsAsync(userID, "entry-kouen", "sense-kouen", "公園", "park", "hibi-2-a", "s1", UserReviewCardCreationDirections.JapaneseToEnglishOnly);
+            await second.DataStore.UserReviewCards.AddUserReviewCardsAsync(userID, "entry-kouen", "sense-kouen", "公園", "park", "hibi-2-a", "k1", UserReviewCardCreationDirections.JapaneseToEnglishOnly);
 
             foreach (var engine in new[] { first, second, first })
             {
