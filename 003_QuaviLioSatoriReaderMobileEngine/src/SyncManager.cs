@@ -148,26 +148,22 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
 
         private async Task Sync(SyncManagerSyncOptions options, IProgress<SyncManagerProgress> progress)
         {
-            // if semaphore is unavailable, then sync is running...
-            if (syncSemaphore.CurrentCount == 0)
-            {
-                return;
-            }
-
             try
             {
                 // The wait happens inside the try so that every exit path, including the halting
                 // returns after a failed step, reaches the finally block and frees the semaphore
-                // for the next sync.
+                // for the next sync. A sync that StartSync started while another was starting
+                // waits for it and then runs, so its caller hears a run of its own.
                 await syncSemaphore.WaitAsync();
-                await logger.LogInfoAsync(COMPONENT_NAME, "Starting sync.");
-                var stopwatch = Stopwatch.StartNew();
-                this.whenSyncLastStarted = DateTimeOffset.UtcNow;
 
                 // Starting a sync replaces all earlier subscribers with this caller. Callers that
                 // arrive while this sync is running are added through SubscribeToProgress instead,
                 // so they hear the rest of this run.
                 StartNewProgressSubscriberGroup(progress);
+
+                await logger.LogInfoAsync(COMPONENT_NAME, "Starting sync.");
+                var stopwatch = Stopwatch.StartNew();
+                this.whenSyncLastStarted = DateTimeOffset.UtcNow;
 
                 // Offline mode does not stop the sync. The network-dependent steps skip
                 // themselves, and the run can still succeed using local session and article data.
