@@ -96,10 +96,10 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
 				// Go online to retrieve the remaining data.
 				// 
 
-				var addedDictionary = addedOrUpdated.ToDictionary(i => i.SentenceID);
-				// The match is by SentenceID only, so a sentence filled locally for one article
-				// also removes any still-missing entry with the same ID in another article.
-				var stillMissing = missing.Where(i => !addedDictionary.ContainsKey(i.SentenceID)).ToList();
+				var addedDictionary = new HashSet<string>(addedOrUpdated.Select(i => GetArticleSentenceUniqueKey(i.ArticleCode, i.SentenceID)));
+				// The match is by article code and SentenceID, so a sentence filled locally for one article
+				// does not remove a still-missing entry with the same ID in another article.
+				var stillMissing = missing.Where(i => !addedDictionary.Contains(GetArticleSentenceUniqueKey(i.ArticleCode, i.SentenceID))).ToList();
 				await logger.LogInfoAsync(COMPONENT_NAME, "Starting download of {0} article sentences.", stillMissing.Count);
 				var result = await DownloadMissingArticleSentencesAsync(stillMissing);
 
