@@ -90,13 +90,21 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
             var startingLoopVersionCode = Math.Max(originalInstalledVersionCode, upgradedThroughVersionCode);
 
             // Loop until we reach the current version, updating the upgradedThroughVersionCode where appropriate.
+            var stepFailed = false;
             for (var updateToVersionCode = startingLoopVersionCode + 1; updateToVersionCode <= this.CurrentVersionCode; updateToVersionCode++)
             {
                 // The recorded code advances only when the component reports success, so a failed
                 // step is retried on the next call. Later steps in the same loop still run.
                 if (await component.UpgradeToVersionCode(updateToVersionCode))
                 {
-                    await this.SetUpgradedThroughVersionCode(component, updateToVersionCode);
+                    if (!stepFailed)
+                    {
+                        await this.SetUpgradedThroughVersionCode(component, updateToVersionCode);
+                    }
+                }
+                else
+                {
+                    stepFailed = true;
                 }
             }
         }
