@@ -164,11 +164,11 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.Utilities
             switch (headerType)
             {
                 case WebResourceVersionHeaderType.ETag:
-                    // ETag and MD5 assume the header is present; when a later response lacks the
-                    // stored type's header, this throws, and the caller reports Error.
-                    return response.Headers.ETag.Tag;
+                    // ETag and MD5 return null when a later response lacks the stored type's
+                    // header, so the values differ and the caller downloads again.
+                    return response.Headers.ETag?.Tag;
                 case WebResourceVersionHeaderType.MD5:
-                    return Convert.ToBase64String(response.Content.Headers.ContentMD5);
+                    return response.Content.Headers.ContentMD5 == null ? null : Convert.ToBase64String(response.Content.Headers.ContentMD5);
                 case WebResourceVersionHeaderType.LastModified:
                     var lastModifiedDate = response.Content.Headers.LastModified;
 
