@@ -21,6 +21,8 @@ namespace QuaviLio.Meltetec.Common
 
         public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+                return null;
             // The whole object is loaded first so that Create can inspect it before the reader
             // moves past it.
             var jsonObject = JObject.Load(reader);

@@ -34,6 +34,8 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.Utilities
                                          object existingValue,
                                          JsonSerializer serializer)
         {
+            if (reader.TokenType == JsonToken.Null)
+                return null;
             // Load JObject from stream
             JObject jObject = JObject.Load(reader);
             // Create target object based on JObject
