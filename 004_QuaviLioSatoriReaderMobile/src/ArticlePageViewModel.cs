@@ -115,23 +115,22 @@ namespace QuaviLio.SatoriReader.Mobile
         }
 
         /// <summary>
-        /// Returns the task rather than awaiting it, so the catch only sees exceptions thrown
-        /// synchronously while starting the call, not failures of the returned task.
+        /// Awaits the call inside the try, so the catch sees exceptions thrown while starting
+        /// the call as well as failures of the returned task.
         /// </summary>
-        private Task IncrementUserActivityAsync(string userID)
+        private async Task IncrementUserActivityAsync(string userID)
         {
             try
             {
                 // Scoring credit
                 var score = !string.IsNullOrEmpty(this.selectedSentenceID) ? Constants.UsageCredit.ARTICLE_VIEWED_FROM_QUIZ : Constants.UsageCredit.ARTICLE_VIEWED;
-                return engine.DataStore.UserHistory.IncrementUserActivityScoreAsync(userID, score);
+                await engine.DataStore.UserHistory.IncrementUserActivityScoreAsync(userID, score);
             }
             catch (Exception ex)
             {
                 // The logging task is not awaited; failing to credit activity must not stop the
                 // page from loading.
                 engine?.Logger.LogErrorAsync(ex, COMPONENT_NAME, "Unexpected error while attempting to increment user activity score.");
-                return Task.CompletedTask;
             }
         }
     }
