@@ -121,13 +121,29 @@ namespace QuaviLio.SatoriReader.Mobile
 
         public async Task<ContentRenderResult> RenderWebContent(string pageCodeOrSatoriProtocolUrl)
         {
-            ContentPrerenderResult prerendered = await PrerenderWebContent(pageCodeOrSatoriProtocolUrl);
+            ContentPrerenderResult prerendered;
+            try
+            {
+                prerendered = await PrerenderWebContent(pageCodeOrSatoriProtocolUrl);
+            }
+            catch (Exception ex)
+            {
+                return (await RenderPrerenderFailureAsync(ex));
+            }
             return (await RenderWebContent(prerendered));
         }
 
         public async Task<ContentRenderResult> RenderWebContent(PageIdentifier pageIdentifier, Dictionary<string, string> parameters = null)
         {
-            ContentPrerenderResult prerendered = await PrerenderWebContent(pageIdentifier, parameters);
+            ContentPrerenderResult prerendered;
+            try
+            {
+                prerendered = await PrerenderWebContent(pageIdentifier, parameters);
+            }
+            catch (Exception ex)
+            {
+                return (await RenderPrerenderFailureAsync(ex));
+            }
             return (await RenderWebContent(prerendered));
         }
 
@@ -235,6 +251,22 @@ namespace QuaviLio.SatoriReader.Mobile
         #endregion
 
         #region Private Methods
+
+        private async Task<ContentRenderResult> RenderPrerenderFailureAsync(Exception ex)
+        {
+            await engine.Logger.LogErrorAsync(ex, COMPONENT_NAME, "Could not render page.");
+            var errorModel = new ErrorInvalidPageViewModel(this.engine);
+            var errorLayout = new _Layout();
+            var errorBody = new ErrorInvalidPage();
+            errorLayout.SetModel(errorModel);
+            errorBody.SetModel(errorModel);
+            return (new ContentRenderResult()
+            {
+                Html = errorBody.GenerateStringFromLayout(errorLayout),
+                ShouldRenderModally = false,
+                PageIdentifier = PageIdentifier.ErrorInvalid
+            });
+        }
 
         /// <summary>
         /// Asynchronously prepares the view model, layout and body needed to render a web page.
@@ -389,7 +421,7 @@ namespace QuaviLio.SatoriReader.Mobile
                     break;
 
                 case PageIdentifier.Series:
-                    var isNewSubscriptionValue = parameters.ContainsKey(PageParameters.IS_NEW_SUBSCRIPTION) ? parameters[PageParameters.IS_NEW_SUBSCRIPTION] : "false";
+                    var isNewSubscriptionValue = parameters != null && parameters.ContainsKey(PageParameters.IS_NEW_SUBSCRIPTION) ? parameters[PageParameters.IS_NEW_SUBSCRIPTION] : "false";
                     bool isNewSubscription = false;
                     bool isNewSubscriptionParseResult;
                     // Values such as "yes" fail to parse and leave isNewSubscription false rather
@@ -399,7 +431,7 @@ namespace QuaviLio.SatoriReader.Mobile
                         isNewSubscription = isNewSubscriptionParseResult;
                     }
 
-                    var groupByValue = parameters.ContainsKey(PageParameters.GROUP_SERIES_BY) ? parameters[PageParameters.GROUP_SERIES_BY] : "None";
+                    var groupByValue = parameters != null && parameters.ContainsKey(PageParameters.GROUP_SERIES_BY) ? parameters[PageParameters.GROUP_SERIES_BY] : "None";
                     // Any grouping name that does not parse falls back to SeriesGrouping.None.
                     SeriesGrouping groupByIdentifier = EnumUtilities.ParseOrDefault<SeriesGrouping>(groupByValue, SeriesGrouping.None);
 
