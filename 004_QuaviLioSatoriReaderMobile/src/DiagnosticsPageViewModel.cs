@@ -26,9 +26,9 @@ namespace QuaviLio.SatoriReader.Mobile
 
             // Uses the 2x1 image of the first series that has one as a probe of the local image
             // cache.
-            TestSeriesImagePath = engine.ArticleHierarchy.ArticleSeries.Where(s => s.ImageName2x1 != null).FirstOrDefault().ImageName2x1;
+            TestSeriesImagePath = engine.ArticleHierarchy.ArticleSeries.Where(s => s.ImageName2x1 != null).FirstOrDefault()?.ImageName2x1;
             // Checks whether that image exists in the images directory on this device.
-            TestSeriesImageExistsLocally = await engine.FileManager.FileExistsAsync(TestSeriesImagePath, Constants.Directories.IMAGES_DIRECTORY_NAME);
+            TestSeriesImageExistsLocally = TestSeriesImagePath != null && await engine.FileManager.FileExistsAsync(TestSeriesImagePath, Constants.Directories.IMAGES_DIRECTORY_NAME);
         }
     }
 }
