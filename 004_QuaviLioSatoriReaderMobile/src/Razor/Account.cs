@@ -50,7 +50,7 @@ WriteLiteral(">\r\n\r\n    .password-rules {\r\n        font-size: 12px;\r\n    
 "(\"#subscriptions-message\").hide(ANIMATION_DURATION);\r\n                $(\"#subscriptio" +
 "ns-container\").html(html);\r\n                $(\"#subscriptions-container\").show(ANIMAT" +
 "ION_DURATION);\r\n            }\r\n            else {\r\n                $(\"#subscriptions-" +
-"container\").html(parsed.message);\r\n                $(\"#subscriptions-container\").show" +
+"container\").html((parsed != null) ? parsed.message : \"Your subscriptions could not be loaded. Please try again later.\");\r\n                $(\"#subscriptions-container\").show" +
 "(ANIMATION_DURATION);\r\n            }\r\n        }\r\n\r\n        var url = \"/api/subscrip" +
 "tions\";\r\n        ajax.send(\"get\", url, null, null, onBegin, null, null, onDone, windo" +
 "w, 0);\r\n    }\r\n\r\n    function loadAccountInfo() {\r\n        var onBegin = function " +
@@ -178,7 +178,7 @@ WriteLiteral("\";\r\n        var url = urlTemplate.replace(encodeURIComponent(\"
 "(\"current-password\").value = \"\";\r\n                document.getElementById(\"new-passwo" +
 "rd\").value = \"\";\r\n                document.getElementById(\"confirm-new-password\").val" +
 "ue = \"\";\r\n            }\r\n            else {\r\n                showErrorMessage(result," +
-" parsed.message);\r\n            }\r\n\r\n            button.innerHTML = originalButtonTex" +
+" (parsed != null) ? parsed.message : \"Your password could not be updated. Please try again later.\");\r\n            }\r\n\r\n            button.innerHTML = originalButtonTex" +
 "t;\r\n            button.disabled = false;\r\n        }\r\n\r\n        var content = { \"curr" +
 "entPassword\": currentPassword, \"newPassword\": newPassword };\r\n        var json = " +
 "JSON.stringify(content);\r\n        var url = \"/api/accounts/");
@@ -206,8 +206,8 @@ WriteLiteral("\";\r\n        ajax.send(\"put\", url, json, \"application/json\",
 "= null && parsed.success == true) {\r\n                showSuccessMessage(result, pars" +
 "ed.message);\r\n\r\n                // We need to reload account information so that the " +
 "email address and password sections are re-laid out.\r\n                loadAccountInfo" +
-"();\r\n            }\r\n            else {\r\n                showErrorMessage(result, pars" +
-"ed.message);\r\n            }\r\n\r\n            button.innerHTML = originalButtonText;\r" +
+"();\r\n            }\r\n            else {\r\n                showErrorMessage(result, (parsed != null) ? pars" +
+"ed.message : \"Your email address could not be updated. Please try again later.\");\r\n            }\r\n\r\n            button.innerHTML = originalButtonText;\r" +
 "\n            button.disabled = false;\r\n        }\r\n\r\n        var content = { \"newEmail" +
 "Address\": emailAddress };\r\n        var json = JSON.stringify(content);\r\n        va" +
 "r url = \"/api/accounts/");
@@ -241,7 +241,7 @@ WriteLiteral("\');\r\n    }\r\n\r\n    function restoreSubscription() {\r\n     
 "ll) ? null : JSON.parse(responseText);\r\n            if (status == 200 && parsed != " +
 "null && parsed.success == true) {\r\n                showSuccessMessage(result, parse" +
 "d.message);\r\n            }\r\n            else {\r\n                showErrorMessage(resu" +
-"lt, parsed.message);\r\n            }\r\n\r\n            button.innerHTML = originalButton" +
+"lt, (parsed != null) ? parsed.message : \"Your subscriptions could not be restored. Please try again later.\");\r\n            }\r\n\r\n            button.innerHTML = originalButton" +
 "Text;\r\n            button.disabled = false;\r\n        }\r\n\r\n        var url = \"/api/su" +
 "bscriptions\";\r\n        ajax.send(\"post\", url, null, \"application/json\", onBegin, nu" +
 "ll, null, onDone, window, null);\r\n    }\r\n\r\n</script>\r\n\r\n<div");
