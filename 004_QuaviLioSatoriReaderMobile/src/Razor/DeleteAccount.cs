@@ -20,7 +20,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
 
             Write(HtmlRenderHelpers.GenerateNavigationUrl(PageIdentifier.SignOut));
 
-            WriteLiteral("\";\r\n                setTimeout(function() {\r\n                    window.location = redirectUrl;\r\n                }, 2000);\r\n            }\r\n            else {\r\n                showErrorMessage(result, parsed.message);\r\n            }\r\n\r\n            button.innerHTML = originalButtonText;\r\n            button.disabled = false;\r\n        }\r\n\r\n        var url = \"/api/accounts/");
+            WriteLiteral("\";\r\n                setTimeout(function() {\r\n                    window.location = redirectUrl;\r\n                }, 2000);\r\n            }\r\n            else {\r\n                showErrorMessage(result, (parsed != null) ? parsed.message : \"An error occurred while deleting your account. Please try again.\");\r\n            }\r\n\r\n            button.innerHTML = originalButtonText;\r\n            button.disabled = false;\r\n        }\r\n\r\n        var url = \"/api/accounts/");
 
             Write(session.UserID);
 
