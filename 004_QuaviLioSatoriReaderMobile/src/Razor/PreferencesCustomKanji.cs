@@ -188,7 +188,7 @@ WriteLiteral(";\r\n\r\n        setKanshudoLastImportDate(kanshudoImportDateUtc);
 "tElementById(\"KnownKanji\").value = parsed.result;\r\n                showSuccessMessa" +
 "ge(result, \"<strong>Success</strong>. Your custom kanji list has been saved.\");\r\n   " +
 "         }\r\n            else {\r\n                showErrorMessage(result, \"<strong>U" +
-"h oh</strong>. Unexpectedly could not save custom kanji list. \" + parsed.message);\r\n      " +
+"h oh</strong>. Unexpectedly could not save custom kanji list. \" + (parsed != null ? parsed.message : \"\"));\r\n      " +
 "      }\r\n\r\n            button.innerHTML = originalButtonText;\r\n            butto" +
 "n.disabled = false;\r\n        }\r\n\r\n        var known = document.getElementById(\"Known" +
 "Kanji\").value.trim();\r\n        var content = { \"known\": known };\r\n        var json" +
@@ -216,7 +216,7 @@ WriteLiteral(";\r\n\r\n        setKanshudoLastImportDate(kanshudoImportDateUtc);
 " specified within Satori Reader. \" +\r\n                    \"For reference, the result" +
 "s appear in the kanji list at the top of this page.\");\r\n                setWaniKaniLa" +
 "stImportDate(new Date());\r\n            }\r\n            else {\r\n                showErr" +
-"orMessage(result,\"Uh oh. Could not import from WaniKani. \" + parsed.message);\r\n    " +
+"orMessage(result,\"Uh oh. Could not import from WaniKani. \" + (parsed != null ? parsed.message : \"\"));\r\n    " +
 "        }\r\n\r\n            button.innerHTML = originalButtonText;\r\n            butto" +
 "n.disabled = false;\r\n        }\r\n\r\n\r\n        var content = {\r\n            \"sources\":" +
 " [\r\n                {\r\n                    \"name\": \"wanikani\",\r\n                " +
@@ -246,8 +246,8 @@ WriteLiteral(";\r\n\r\n        setKanshudoLastImportDate(kanshudoImportDateUtc);
 "rs you had specified within Satori Reader. \" +\r\n                    \"For reference, t" +
 "he results appear in the kanji list at the top of this page.\");\r\n                s" +
 "etKanshudoLastImportDate(new Date());\r\n            }\r\n            else {\r\n            " +
-"    showErrorMessage(result, \"Uh oh. Could not import from Kanshudo. \" + parsed.m" +
-"essage);\r\n            }\r\n\r\n            button.innerHTML = originalButtonText;\r\n   " +
+"    showErrorMessage(result, \"Uh oh. Could not import from Kanshudo. \" + (parsed != null ? parsed.m" +
+"essage : \"\"));\r\n            }\r\n\r\n            button.innerHTML = originalButtonText;\r\n   " +
 "         button.disabled = false;\r\n        }\r\n\r\n\r\n        var content = {\r\n          " +
 "  \"sources\": [\r\n                {\r\n                    \"name\": \"kanshudo\",\r\n   " +
 "                 \"apiKey\": apiKey,\r\n                    \"filter\": kanshudoMasteryL" +
@@ -274,7 +274,7 @@ WriteLiteral(";\r\n\r\n        setKanshudoLastImportDate(kanshudoImportDateUtc);
 "ithin Satori Reader. \" +\r\n                    \"For reference, the results appear in th" +
 "e kanji list at the top of this page.\");\r\n                setNativSharkLastImportDat" +
 "e(new Date());\r\n            }\r\n            else {\r\n                showErrorMessage(resu" +
-"lt, \"Uh oh. Could not import from NativShark. \" + parsed.message);\r\n            }" +
+"lt, \"Uh oh. Could not import from NativShark. \" + (parsed != null ? parsed.message : \"\"));\r\n            }" +
 "\r\n\r\n            button.innerHTML = originalButtonText;\r\n            button.disabled =" +
 " false;\r\n        }\r\n\r\n\r\n        var content = {\r\n            \"sources\": [\r\n        " +
 "        {\r\n                    \"name\": \"nativshark\",\r\n                    \"apiKey\": apiKe" +
