@@ -142,7 +142,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
             WriteLiteral(@"""); }, 1000);
             }
             else {
-                showErrorMessage(result, ""<strong>Error signing in: </strong> "" + parsed.message);
+                showErrorMessage(result, ""<strong>Error signing in: </strong> "" + ((parsed != null && parsed.message) ? parsed.message : ""Please try again.""));
 
                 button.innerHTML = originalButtonText;
                 button.disabled = false;
