@@ -88,8 +88,8 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
             operation = operation.Trim().ToLowerInvariant();
 
             var engine = SatoriReaderEngine.Current;
-            // Session may be null here; the content branch later reads session.Token, so a
-            // logged-out caller only gets through if the access check lets a null session pass.
+            // Session may be null here; a logged-out caller gets content only where the access
+            // check lets a null session pass, and downloads it without a token.
             var session = engine.UserManager?.CurrentUserSession;
 
             ArticleInstance articleInstance = null;
@@ -113,6 +113,15 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                     break;
 
                 case OPERATION_TYPE_EXISTING_STUDYLIST_ITEM_REFERENCES:
+                    if (session == null)
+                    {
+                        return new WebApiResult()
+                        {
+                            Success = false,
+                            Message = "You are not logged in, or you don't have the correct permissions to perform this action."
+                        };
+                    }
+
                     // The second argument asks for content; if it is still null the request fails
                     // early rather than passing null to the deserializer.
                     articleInstance = await SatoriReaderEngine.Current.ArticleHierarchy.GetArticleInstanceAsync(code, true);
@@ -140,7 +149,7 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
             {
                 // Download content if not present
                 articleInstance = await SatoriReaderEngine.Current.ArticleHierarchy
-                    .GetArticleInstanceAsync(code, true, true, true, session.Token);
+                    .GetArticleInstanceAsync(code, true, true, true, session?.Token);
 
                 return new WebApiResult<string>()
                 {
