@@ -77,12 +77,12 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                      (NetworkUtilities.GetFullyQualifiedSatoriReaderUrl("/api/discussion-configuration/" + topicOrArticleInstanceCode),
                      session.Token));
 
-                // Reports success even when the server result failed; its Result, possibly null,
-                // is passed on as is.
+                // Passes on the server's success flag; on failure the server's message is kept,
+                // and its Result, possibly null, is passed on as is.
                 return new WebApiResult<DiscussionConfiguration>()
                 {
-                    Success = true,
-                    Message = "Successfully retrieved discussion configuration.",
+                    Success = downloadedConfigResult.Success,
+                    Message = downloadedConfigResult.Success ? "Successfully retrieved discussion configuration." : downloadedConfigResult.Message,
                     Result = downloadedConfigResult.Result
                 };
             }
