@@ -459,7 +459,7 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
             // Passing true requests the persisted instance; its Content is expected to hold the
             // article JSON.
             var persistedArticle = await SatoriReaderEngine.Current.ArticleHierarchy.GetArticleInstanceAsync(articleCode, true);
-            if (persistedArticle.Content == null)
+            if (persistedArticle?.Content == null)
             {
                 return;
             }
