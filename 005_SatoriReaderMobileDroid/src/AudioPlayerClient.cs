@@ -67,9 +67,8 @@ namespace SatoriReaderMobile.Droid
         {
             try
             {
-                // Calling SetUp again while a browser exists does nothing. TearDown only clears
-                // the browser when it was connected, so after a failed connection SetUp will not
-                // try again.
+                // Calling SetUp again while a browser exists does nothing. TearDown clears the
+                // browser, so a later SetUp connects again.
                 if (mediaBrowser == null)
                 {
                     mediaCallback = new MediaCallback();
@@ -134,6 +133,11 @@ namespace SatoriReaderMobile.Droid
                         }
                         else
                         {
+                            if (this.state == AudioPlayerState.Loading)
+                            {
+                                InvokeAudioLoadedEvent();
+                            }
+
                             this.state = AudioPlayerState.Paused;
                         }
 
@@ -214,11 +218,14 @@ namespace SatoriReaderMobile.Droid
             // Dispose of the media browser
             try
             {
-                // Unsubscribe and Disconnect are only valid on a connected browser. A browser that
-                // never connected is left in place, so a later SetUp will not create a new one.
-                if (mediaBrowser != null && mediaBrowser.IsConnected)
+                // Unsubscribe is only valid on a connected browser. Disconnect also cancels a
+                // pending or failed connection, so a later SetUp creates a new browser.
+                if (mediaBrowser != null)
                 {
-                    mediaBrowser.Unsubscribe(mediaBrowser.Root, subscriptionCallback);
+                    if (mediaBrowser.IsConnected)
+                    {
+                        mediaBrowser.Unsubscribe(mediaBrowser.Root, subscriptionCallback);
+                    }
                     mediaBrowser.Disconnect();
                     mediaBrowser = null;
                 }
