@@ -105,7 +105,7 @@ namespace SatoriReaderMobile.Droid
                 base.OnCreate();
 
                 // The lock keeps Wi-Fi up during playback. It is acquired in Play and released in
-                // Pause and Stop.
+                // Pause, Stop and at the end of the last track.
                 wifiLock = ((Android.Net.Wifi.WifiManager)GetSystemService(Context.WifiService)).CreateWifiLock(Android.Net.WifiMode.Full, "com.quavilio.satorireader");
                 if (this.mediaPlayer == null)
                 {
@@ -260,6 +260,11 @@ namespace SatoriReaderMobile.Droid
                 }
                 else
                 {
+                    if (wifiLock.IsHeld)
+                    {
+                        wifiLock.Release();
+                    }
+
                     ReportPlaybackState(PlaybackStateCompat.StatePaused);
                     PostNotification();
                 }
@@ -465,7 +470,10 @@ namespace SatoriReaderMobile.Droid
                     this.pausePlaybackAtPosition = null;
                 }
 
-                this.wifiLock.Acquire();
+                if (!this.wifiLock.IsHeld)
+                {
+                    this.wifiLock.Acquire();
+                }
                 this.mediaPlayer.Start();
                 this.mediaSession.Active = true;
                 // Speed is applied after Start because SetSpeed changes PlaybackParams only while
@@ -516,6 +524,7 @@ namespace SatoriReaderMobile.Droid
             try
             {
                 this.mediaPlayer.Stop();
+                this.isPrepared = false;
 
                 if (wifiLock.IsHeld)
                 {
@@ -525,6 +534,8 @@ namespace SatoriReaderMobile.Droid
                 this.ReportPlaybackState(PlaybackStateCompat.StateStopped);
 
                 this.TearDownForegroundPlayback();
+
+                this.mediaPlayer.PrepareAsync();
             }
             catch (System.Exception e)
             {
@@ -615,7 +626,7 @@ namespace SatoriReaderMobile.Droid
             try
             {
                 // An explicit start keeps the service alive after bound clients disconnect. The
-                // flag ensures StartService is called at most once per instance.
+                // flag ensures StartService is called at most once until the service stops itself.
                 if (!selfClientActive)
                 {
                     this.StartService(new Intent(this, typeof(AudioPlayerService)));
@@ -641,6 +652,7 @@ namespace SatoriReaderMobile.Droid
                 // The notification is removed and then cancelled explicitly, so no stale controls
                 // remain after a stop.
                 this.StopSelf();
+                selfClientActive = false;
 
                 if ((int)Android.OS.Build.VERSION.SdkInt >= 24)
                 {
