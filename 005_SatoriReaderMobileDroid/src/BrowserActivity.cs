@@ -154,9 +154,9 @@ namespace SatoriReaderMobile.Droid
 
             try
             {
-                // Only email-verification links are acted on when the single-task activity is
-                // reused. Other deep links that arrive this way do not change the displayed page.
-                if (IsIntentToReturnFromVerifyEmailLink(intent))
+                // Deep links that arrive when the single-task activity is reused replace the
+                // displayed page.
+                if (HasSpecialIntent(intent))
                 {
                     // Pausing audio before the page is replaced keeps it from continuing for a
                     // page that is no longer shown.
@@ -202,6 +202,8 @@ namespace SatoriReaderMobile.Droid
             {
                 audio.TearDown();
             }
+
+            StatusManager.StatusPosted -= StatusManager_StatusPosted;
 
             base.OnDestroy();
         }
@@ -258,6 +260,11 @@ namespace SatoriReaderMobile.Droid
 
             if (navigationManager.CanGoBack)
             {
+                if (lastNavigationStarted.Add(TimeSpan.FromMilliseconds(500)) > DateTimeOffset.UtcNow)
+                {
+                    return;
+                }
+
                 // Going back does not add a history entry, because suppressHistoryItemCreation is
                 // true. It always animates.
                 var history = await navigationManager.GoBackAsync();
