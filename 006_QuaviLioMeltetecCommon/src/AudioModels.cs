@@ -105,13 +105,15 @@ namespace QuaviLio.Meltetec.Common
         }
 
         /// <summary>
-        /// Only the filename and data are stored. The remaining arguments are ignored and those
-        /// properties keep their defaults.
+        /// Stores the filename, data, parent audio value and start and end times.
         /// </summary>
         public SentenceAudioFile(string filenameWithExtension, byte[] data, string articleAudioFilenameWithExtension, double startTime, double endTime)
         {
             this.FilenameWithExtension = filenameWithExtension;
             this.Data = data;
+            this.ArticleAudioChecksum = articleAudioFilenameWithExtension;
+            this.StartTime = startTime;
+            this.EndTime = endTime;
         }
 
         /// <summary>
