@@ -36,6 +36,8 @@ namespace QuaviLio.Meltetec.Common
             return value;
         }
 
+        public override bool CanWrite => false;
+
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
             // Because of this, the converter can only be used for reading. Writing is left to the
