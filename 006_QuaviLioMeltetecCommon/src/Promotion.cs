@@ -50,15 +50,15 @@ namespace QuaviLio.Meltetec.Common
 
         public Promotion Copy()
         {
-            // Throws if any of the three lists is null.
+            // A null list stays null in the copy.
             return new Promotion()
             {
                 Code = this.Code,
                 WhenStarts = this.WhenStarts,
                 WhenEnds = this.WhenEnds,
-                AlwaysShowToUserIDs = this.AlwaysShowToUserIDs.ToList(),
-                RestrictToUserIDs = this.RestrictToUserIDs.ToList(),
-                WebResources = this.WebResources.ToList(),
+                AlwaysShowToUserIDs = this.AlwaysShowToUserIDs?.ToList(),
+                RestrictToUserIDs = this.RestrictToUserIDs?.ToList(),
+                WebResources = this.WebResources?.ToList(),
                 DiscountAppliedHtml = this.DiscountAppliedHtml,
                 PrimaryCallToActionHtml = this.PrimaryCallToActionHtml,
                 Priority = this.Priority,
