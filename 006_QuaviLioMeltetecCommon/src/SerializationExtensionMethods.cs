@@ -10,7 +10,7 @@ namespace QuaviLio.Meltetec.Common
 	public static class SerializationExtensionMethods
 	{
 		/// <summary>
-		/// A single shared SHA256 instance. ComputeHash on a shared instance is not thread-safe.
+		/// A single shared SHA256 instance. ComputeHash on a shared instance is not thread-safe, so calls lock it.
 		/// </summary>
 		private static System.Security.Cryptography.SHA256 sha256 = System.Security.Cryptography.SHA256.Create();
 
@@ -174,7 +174,10 @@ namespace QuaviLio.Meltetec.Common
 
 		public static string ToChecksum(this byte[] bytes)
 		{
-			return sha256.ComputeHash(bytes).ToHexString();
+			lock (sha256)
+			{
+				return sha256.ComputeHash(bytes).ToHexString();
+			}
 		}
 
 		public static string ToHexString(this byte[] bytes)
