@@ -153,7 +153,7 @@ namespace QuaviLio.Meltetec.Common
                 Expires = this.Expires,
                 PlanName = this.PlanName,
                 SubscriptionActiveUntil = this.SubscriptionActiveUntil,
-                Groups = this.Groups.Select(g => g).ToList(),
+                Groups = (this.Groups ?? new List<string>()).Select(g => g).ToList(),
                 IsBetaUser = this.IsBetaUser,
 
                 // Strip out admin-only properties.
