@@ -70,8 +70,8 @@ WriteLiteral("\r\n\r\n<script>\r\n    function go() {\r\n        var result = do
 "ne = function (state, status, responseText) {\r\n            var parsed = (response" +
 "Text == null) ? null : JSON.parse(responseText);\r\n            if (status == 200 && " +
 "parsed != null && parsed.success == true) {\r\n                showResult(parsed.mes" +
-"sage);\r\n            }\r\n            else {\r\n                showResult(parsed.messa" +
-"ge);\r\n            }   \r\n\r\n            button.innerHTML = originalButtonText;\r\n   " +
+"sage);\r\n            }\r\n            else {\r\n                showResult((parsed != null) ? parsed.messa" +
+"ge : \"Unable to complete the request. Please try again.\");\r\n            }   \r\n\r\n            button.innerHTML = originalButtonText;\r\n   " +
 "             button.disabled = false;\r\n        }\r\n\r\n        var ajax = new Ajax" +
 "Helper();\r\n        ajax.send(\"GET\", \"/api/adhoctesting\", null, null, onBegin, null" +
 ", null, onDone, window, 0);\r\n        return false;\r\n    }\r\n\r\n    function showRe" +

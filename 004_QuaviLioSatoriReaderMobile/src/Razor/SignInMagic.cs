@@ -86,7 +86,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
 #line default
 #line hidden
             WriteLiteral("\"); }, 1000);\r\n            }\r\n            else {\r\n                showErrorMessage(result" +
-", \"<strong>Error signing in: </strong> \" + parsed.message);\r\n            }   \r" +
+", \"<strong>Error signing in: </strong> \" + ((parsed != null && parsed.message) ? parsed.message : \"Please try again.\"));\r\n            }   \r" +
 "\n        }\r\n\r\n        var content = { \"token\": \"");
 #line 107 "SignInMagic.cshtml"
                               Write(m.MagicSignInToken);

@@ -47,7 +47,7 @@ WriteLiteral(@"
             }
             else {
                 $(""#loading"").hide();
-                showErrorMessage(document.getElementById(""loading-error""), parsed.message);
+                showErrorMessage(document.getElementById(""loading-error""), (parsed != null) ? parsed.message : ""Unable to load the plans. Please try again later."");
             }   
         }
 
@@ -105,7 +105,7 @@ WriteLiteral(@""";
                 window.setTimeout(function () { NavigationHelper.navigate(url); }, 2000);
             }
             else {
-                showErrorMessage(result, parsed.message); 
+                showErrorMessage(result, (parsed != null) ? parsed.message : ""Unable to complete the purchase. Please try again.""); 
 
                 for (var j = 0; j < buttonIds.length; j++) {
                     var button = document.getElementById(buttonIds[j]);

@@ -378,7 +378,7 @@ WriteLiteral(@""");
                 showSuccessMessage(result, message);
             }
             else {
-                showErrorMessage(result, parsed.message);
+                showErrorMessage(result, (parsed != null) ? parsed.message : ""Unable to send logs. Please try again."");
                 button.innerHTML = originalButtonText;
                 button.disabled = false;
             }   

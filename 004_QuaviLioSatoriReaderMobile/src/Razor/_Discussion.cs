@@ -78,7 +78,7 @@ WriteLiteral(@";
             }
             else {
                 // Show error
-                showErrorMessage(result, parsed.message);
+                showErrorMessage(result, (parsed != null) ? parsed.message : ""Unable to load the discussion. Please try again later."");
             }
         }
 
