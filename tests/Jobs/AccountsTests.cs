@@ -74,7 +74,7 @@ namespace QuaviLio.Tests.Jobs
         }
 
         [Fact]
-        public async Task AWarmActivityTakesAVerificationLinkThroughOnNewIntentAndShowsAWrongTokensFailure()
+        public async Task AWarmActivityTakesVerificationAndMagicSignInLinksThroughOnNewIntentAndShowsAWrongTokensFailure()
         {
             this.server.PointAtServer();
             await AppLayerTests.CreateApplicationAsync(signedIn: false);
@@ -87,6 +87,9 @@ namespace QuaviLio.Tests.Jobs
 
             BrowserActivityTests.WaitFor(() => webView.EvaluatedScripts.Any(s => s.Contains("\"error\", \"This verification link is not valid")));
             Assert.Null(SatoriReaderApplication.Current.Engine.UserManager.CurrentUserSession);
+
+            activity.PerformNewIntent(new Intent(Intent.ActionView, global::Android.Net.Uri.Parse("https://host.example/signin/magic/0dead")));
+            BrowserActivityTests.WaitFor(() => webView.Html.Contains("var content = { \"token\": \"0dead\" };"));
         }
 
         [Fact]

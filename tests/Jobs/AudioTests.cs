@@ -102,6 +102,12 @@ namespace QuaviLio.Tests.Jobs
             this.Audio("play");
             this.Next(u => u.State == "Playing");
             Assert.Equal(new Update("Paused", 0, 9.5, 9.5, 1.5, "Single"), this.Next(u => u.State == "Paused"));
+
+            // The notification swiped away stops the player; the page's play starts it again.
+            Device.Notifications[NOTIFICATION_ID].DeleteIntent.Send();
+            Looper.MainLooper.WaitUntilIdle(TimeSpan.FromSeconds(10));
+            this.Audio("play");
+            Assert.Equal(0, this.Next(u => u.State == "Playing").Position);
         }
 
         #endregion
