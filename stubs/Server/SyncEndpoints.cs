@@ -67,8 +67,8 @@ namespace QuaviLio.SatoriReader.StandInServer
     }
 
     /// <summary>
-    /// The master's sync items, looked up by name (002's SyncItemProvider keys items by record
-    /// type, and here every item holds the same record type).
+    /// The master's sync items, looked up by name (QuaviLio.DataSyncFramework's SyncItemProvider
+    /// keys items by record type, and here every item holds the same record type).
     /// </summary>
     public class MasterSyncItemProvider : ISyncItemProvider
     {
