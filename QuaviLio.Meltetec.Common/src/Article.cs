@@ -189,8 +189,7 @@ namespace QuaviLio.Meltetec.Common
             Sentence sentence = (Sentence) GetFirstRecursively((item) => item is Sentence && item.ID == sentenceID);
             if (sentence != null)
             {
-                Article article = WrapSentenceAsNewArticle(sentence);
-                return article;
+                return WrapSentenceAsNewArticle(sentence);
             }
 
             return null;
@@ -432,8 +431,8 @@ namespace QuaviLio.Meltetec.Common
             foreach (Note note in notes)
             {
                 // Discussion may be null; GetSpecialItemReferences returns an empty list then.
-                IEnumerable<string> noteIDs = SpecialItem.GetSpecialItemReferences(note.Discussion).Select(r => r.ID);
-                specialItemIDs.AddRange(noteIDs);
+                IEnumerable<string> referencedSpecialItemIDs = SpecialItem.GetSpecialItemReferences(note.Discussion).Select(r => r.ID);
+                specialItemIDs.AddRange(referencedSpecialItemIDs);
             }
 
             InitializeSpecialItemDictionary();

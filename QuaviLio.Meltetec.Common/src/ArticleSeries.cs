@@ -175,12 +175,11 @@ namespace QuaviLio.Meltetec.Common
       {
         // Only published sets go out, each through its own public projection, in the original
         // order.
-        foreach (var articlePackage in this.ArticleSets)
+        foreach (var set in this.ArticleSets)
         {
-          if (!articlePackage.IsPublished) continue;
+          if (!set.IsPublished) continue;
 
-          var packageSubmission = articlePackage.ToExternal();
-          series.ArticleSets.Add(packageSubmission);
+          series.ArticleSets.Add(set.ToExternal());
         }
       }
 

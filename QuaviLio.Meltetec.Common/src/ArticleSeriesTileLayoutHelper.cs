@@ -253,9 +253,9 @@ namespace QuaviLio.Meltetec.Common
                     orderby (g.Key == "easiest" ? 0 : g.Key == "easier" ? 1 : g.Key == "intermediate" ? 2 : g.Key == "harder" ? 3 : g.Key == "hardest" ? 4 : g.Key == "assorted" ? 5 : 5)
                     select g;
 
-                foreach (var gg in seriesGroupedByDifficulty)
+                foreach (var difficultyGroup in seriesGroupedByDifficulty)
                 {
-                    var sortedGroup = (from i in gg
+                    var sortedGroup = (from i in difficultyGroup
                                        orderby i.DifficultyGroupOrder
                                        select i).ToList();
 

@@ -27,9 +27,9 @@ namespace QuaviLio.Meltetec.Common
 
             // The series is accessible only if at least one of its sets is accessible to this
             // session, not just published.
-            var firstActiveSet = series.ArticleSets.Where(s => s.IsAccessibleForUser(session)).FirstOrDefault();
+            var firstAccessibleSet = series.ArticleSets.Where(s => s.IsAccessibleForUser(session)).FirstOrDefault();
 
-            return series.IsActive && firstActiveSet != null;
+            return series.IsActive && firstAccessibleSet != null;
         }
 
         /// <summary>

@@ -107,11 +107,11 @@ namespace QuaviLio.Meltetec.Common
         /// <summary>
         /// Stores the filename, data, parent audio value and start and end times.
         /// </summary>
-        public SentenceAudioFile(string filenameWithExtension, byte[] data, string articleAudioFilenameWithExtension, double startTime, double endTime)
+        public SentenceAudioFile(string filenameWithExtension, byte[] data, string articleAudioChecksum, double startTime, double endTime)
         {
             this.FilenameWithExtension = filenameWithExtension;
             this.Data = data;
-            this.ArticleAudioChecksum = articleAudioFilenameWithExtension;
+            this.ArticleAudioChecksum = articleAudioChecksum;
             this.StartTime = startTime;
             this.EndTime = endTime;
         }

@@ -8,8 +8,8 @@ namespace QuaviLio.Meltetec.Common
         protected override SpecialItem Create(System.Type objectType, JObject jsonObject)
         {
             var type = jsonObject["type"];
-            // The cast throws when "type" is missing or not numeric. Only type 1 is mapped.
-            if ((int)type == 1)
+            // The cast throws when "type" is missing or not numeric. Only ExampleSentence is mapped.
+            if ((int)type == (int)SpecialItemType.ExampleSentence)
             {
                 // ExampleSentence
                 return new ExampleSentence();

@@ -367,9 +367,7 @@ namespace QuaviLio.Meltetec.Common
             int pendingCount = await GetUserReviewCardCount(FILTER_PENDING);
 
             int budget = GetAutoImportableBudget(currentActiveIntensive, activeIntensiveTarget);
-            int importable = Math.Min(pendingCount, budget);
-
-            return importable;
+            return Math.Min(pendingCount, budget);
         }
 
         /// <summary>

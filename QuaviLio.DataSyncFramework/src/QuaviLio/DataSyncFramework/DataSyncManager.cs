@@ -445,11 +445,11 @@ namespace QuaviLio.DataSyncFramework {
 
             // Run a query that returns one more than the max number of items allowed in a page. If we got back more
             // items than the maximum allowed, remember that there are more records to be fetched.
-            var temp = await datastore.GetChangesAcceptedAfterAsync(request.UserID, request.SynchronizedThrough, request.SourceID, skip, maxTakeIncremental + 1);
-            var hasMore = temp.Count() > maxTakeIncremental;
+            var acceptedChanges = await datastore.GetChangesAcceptedAfterAsync(request.UserID, request.SynchronizedThrough, request.SourceID, skip, maxTakeIncremental + 1);
+            var hasMore = acceptedChanges.Count() > maxTakeIncremental;
 
             // Modify the output to ensure it doesn't exceed the max number of records allowable for a page
-            var retrievedChanges = temp.Take(maxTakeIncremental);
+            var retrievedChanges = acceptedChanges.Take(maxTakeIncremental);
 
             // Account for skipped records
             var skipAmount = skip + retrievedChanges.Count();
@@ -526,9 +526,9 @@ namespace QuaviLio.DataSyncFramework {
             foreach (var group in changeGroups) {
 
                 // Determine which SyncItem handles the others in this group.
-                var str = group.First().SyncItemName;
+                var syncItemName = group.First().SyncItemName;
                 // Every change in the group shares this name, so the first change is enough.
-                var syncItem = syncItemProvider.GetSyncItem(str);
+                var syncItem = syncItemProvider.GetSyncItem(syncItemName);
 
                 // Delegate the actual import to the SyncItem.
                 var groupAsEnumerable = group.AsEnumerable();

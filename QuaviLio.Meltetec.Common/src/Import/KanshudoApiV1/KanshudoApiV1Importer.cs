@@ -51,8 +51,7 @@ namespace QuaviLio.Meltetec.Common.Import.KanshudoApiV1
                 }
             }
 
-            var characters = String.Join(null, knownKanji);
-            return characters;
+            return String.Join(null, knownKanji);
         }
 
         private class KanshdoKanjiMasterySet

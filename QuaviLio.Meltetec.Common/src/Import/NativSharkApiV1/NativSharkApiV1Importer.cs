@@ -54,8 +54,7 @@ namespace QuaviLio.Meltetec.Common.Import.NativSharkApiV1
                     }
                 }
 
-                var characters = String.Join(null, knownKanji);
-                return characters;
+                return String.Join(null, knownKanji);
             }
             catch
             {

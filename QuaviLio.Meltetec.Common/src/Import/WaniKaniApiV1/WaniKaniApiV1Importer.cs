@@ -53,8 +53,7 @@ namespace QuaviLio.Meltetec.Common.Import.WaniKaniApiV1
             }
 
             // A null separator joins with nothing, giving one character run.
-            var characters = String.Join(null, knownKanji);
-            return characters;
+            return String.Join(null, knownKanji);
         }
 
         private class WaniKaniKanjiListResult
