@@ -85,7 +85,7 @@ namespace QuaviLio.SatoriReader.Mobile
             var items = new List<SeriesListItemViewModel>();
             foreach (var code in favoriteSeriesCodes)
             {
-                var s = (ArticleSeries)engine.ArticleHierarchy.GetArticleSeries(code);
+                var s = engine.ArticleHierarchy.GetArticleSeries(code);
                 var status = aggregator.GetStatus(s);
 
                 items.Add(new SeriesListItemViewModel(s, status));

@@ -52,12 +52,12 @@ namespace QuaviLio.SatoriReader.Mobile
 
 			// Position of the instance's set among sets sorted by Order; this is what becomes
 			// InitialTrackIndex.
-			int initialIndex = series.ArticleSets.OrderBy(s => s.Order).ToList().FindIndex(s => s == instance.ArticleSet);
+			int initialTrackIndex = series.ArticleSets.OrderBy(s => s.Order).ToList().FindIndex(s => s == instance.ArticleSet);
 			// Position of the instance within its own set, sorted by Order; this is what is handed
 			// to ToPlaylist.
-			int initialSetIndex = instance.ArticleSet.Instances.OrderBy(i => i.Order).ToList().FindIndex(i => i == instance);
+			int initialEditionIndex = instance.ArticleSet.Instances.OrderBy(i => i.Order).ToList().FindIndex(i => i == instance);
 
-			var audioPlayerTracks = series.ToPlaylist(initialSetIndex, this.Session);
+			var audioPlayerTracks = series.ToPlaylist(initialEditionIndex, this.Session);
 			var serializerSettings = new JsonSerializerSettings();
 			// Pascal-case JSON (shouldUseCamelCase false), so the page script must read the
 			// property names as declared.
@@ -65,7 +65,7 @@ namespace QuaviLio.SatoriReader.Mobile
 
 			// set public properties
 			this.Series = series;
-			this.InitialTrackIndex = initialIndex;
+			this.InitialTrackIndex = initialTrackIndex;
 			this.AudioPlayerTracks = audioPlayerTracks;
 			this.AudioPlayerTracksJson = audioPlayerTracksJson;
 

@@ -35,9 +35,7 @@ namespace QuaviLio.SatoriReader.Mobile
         {
             var total = this.engine.ArticleHierarchy.ArticleSets.Count;
             var remainder = total % unit;
-            var result = total - remainder;
-
-            return result;
+            return total - remainder;
         }
     }
 }

@@ -54,8 +54,7 @@ namespace SatoriReaderMobile.Droid
         protected override async Task<IEnumerable<PaymentProviderPlan>> GetSatoriReaderPlansAsync()
         {
             var url = NetworkUtilities.GetFullyQualifiedSatoriReaderUrl(GET_PLANS_API_PATH);
-            var response = await base.GetSatoriReaderPlansAsync(url);
-            return response;
+            return await base.GetSatoriReaderPlansAsync(url);
         }
 
         /// <summary>

@@ -678,7 +678,7 @@ namespace SatoriReaderMobile.Droid
             {
                 // Shows Pause while audio is playing and Play otherwise. The notification must be
                 // posted again after each state change to stay correct.
-                NotificationCompat.Action playAction = mediaPlayer.IsPlaying ? pauseAction : this.playAction;
+                NotificationCompat.Action playPauseAction = mediaPlayer.IsPlaying ? pauseAction : this.playAction;
 
                 NotificationCompat.Builder builder = new NotificationCompat.Builder(this.ApplicationContext, CHANNEL_ID)
                     .SetVisibility((int)NotificationVisibility.Public)
@@ -697,7 +697,7 @@ namespace SatoriReaderMobile.Droid
                 if (this.mode == AudioPlayerMode.Single)
                 {
                     builder = builder.AddAction(skipBackAction)
-                    .AddAction(playAction)
+                    .AddAction(playPauseAction)
                     .AddAction(skipForwardAction)
                     .SetStyle(new AndroidX.Media.App.NotificationCompat.MediaStyle()
                         .SetShowActionsInCompactView(new int[] { 0, 1 })
@@ -710,7 +710,7 @@ namespace SatoriReaderMobile.Droid
                 {
                     builder = builder.AddAction(previousTrackAction)
                     .AddAction(skipBackAction)
-                    .AddAction(playAction)
+                    .AddAction(playPauseAction)
                     .AddAction(skipForwardAction)
                     .AddAction(nextTrackAction)
                     .SetStyle(new AndroidX.Media.App.NotificationCompat.MediaStyle()
@@ -989,7 +989,7 @@ namespace SatoriReaderMobile.Droid
                 var logger = this.GetLogger().Result;
                 if (logger != null)
                 {
-                    logger.LogErrorAsync(e, (string)COMPONENT_NAME, format, messageArgs);
+                    logger.LogErrorAsync(e, COMPONENT_NAME, format, messageArgs);
                 }
             }
             catch
@@ -1010,7 +1010,7 @@ namespace SatoriReaderMobile.Droid
                     var logger = this.GetLogger().Result;
                     if (logger != null)
                     {
-                        logger.LogInfoAsync((string)COMPONENT_NAME, format, messageArgs);
+                        logger.LogInfoAsync(COMPONENT_NAME, format, messageArgs);
                     }
                 }
             }

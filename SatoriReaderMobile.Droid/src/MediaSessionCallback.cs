@@ -98,12 +98,12 @@ namespace SatoriReaderMobile.Droid
                 case "PREPARE":
                     string tracksJson = extras.GetString("TRACKS_JSON");
                     JsonSerializerSettings settings = SerializationUtilities.GetGlobalJsonSettings(false);
-                    List<AudioPlayerTrack> tr = null;
+                    List<AudioPlayerTrack> tracks = null;
                     // A missing or empty TRACKS_JSON passes a null track list on to
                     // PrepareRequested rather than an empty list.
                     if (!string.IsNullOrEmpty(tracksJson))
                     {
-                        tr = JsonConvert.DeserializeObject<List<AudioPlayerTrack>>(tracksJson, settings);
+                        tracks = JsonConvert.DeserializeObject<List<AudioPlayerTrack>>(tracksJson, settings);
                     }
                     string modeStr = extras.GetString("PLAYBACK_MODE");
                     // An absent or unrecognised PLAYBACK_MODE falls back to the enum's default
@@ -111,10 +111,10 @@ namespace SatoriReaderMobile.Droid
                     AudioPlayerMode mode = EnumUtilities.ParseOrDefault<AudioPlayerMode>(modeStr, default);
                     // Missing extras read as 0 or false, so an omitted index starts at the first
                     // track.
-                    int idx = extras.GetInt("INITIAL_TRACK_INDEX");
+                    int trackIndex = extras.GetInt("INITIAL_TRACK_INDEX");
                     bool playImmediately = extras.GetBoolean("START_PLAYBACK_IMMEDIATELY");
 
-                    PrepareRequested(tr, mode, idx, playImmediately);
+                    PrepareRequested(tracks, mode, trackIndex, playImmediately);
                     break;
                 case "PLAY_CLIP":
                     int startPos = extras.GetInt("START_POSITION");

@@ -142,14 +142,14 @@ WriteLiteral("\r\n\r\n                ");
 WriteLiteral("\r\n\r\n");
 
  
-                var audioViewModel = new _ArticleAudio();
-                audioViewModel.SetNamedParameter("IsModal", true);
+                var articleAudio = new _ArticleAudio();
+                articleAudio.SetNamedParameter("IsModal", true);
 
 #line default
 #line hidden
 
 #line 49 "..\klerik-articles\_Article.cshtml"
-    RenderPartial<_ArticleAudio, ArticlePageViewModel>(audioViewModel, viewModel);
+    RenderPartial<_ArticleAudio, ArticlePageViewModel>(articleAudio, viewModel);
 
 #line default
 #line hidden

@@ -195,12 +195,12 @@ WriteLiteral("</span>\r\n");
                     }
                     else
                     {
-                        string d = HtmlRenderHelpers.GenerateNavigationUrl(PageIdentifier.Article, PageParameters.ARTICLE_INSTANCE_CODE, i.Code);
+                        string editionUrl = HtmlRenderHelpers.GenerateNavigationUrl(PageIdentifier.Article, PageParameters.ARTICLE_INSTANCE_CODE, i.Code);
 
 WriteLiteral("                        <a");
 WriteLiteral(" class=\"article-edition\"");
 WriteLiteral(" ");
-WriteLiteral(string.Format("href=\"{0}\"", d));
+WriteLiteral(string.Format("href=\"{0}\"", editionUrl));
 WriteLiteral(">");
 Write(i.Difficulty);
 WriteLiteral("</a>\r\n");

@@ -13,7 +13,7 @@ namespace QuaviLio.SatoriReader.Mobile.Razor
 
 			// The image and the title both open the set's default instance, so DefaultInstance
 			// must be non-null.
-			string simpUrl = HtmlRenderHelpers.GenerateNavigationUrl(
+			string defaultInstanceUrl = HtmlRenderHelpers.GenerateNavigationUrl(
 				PageIdentifier.Article,
 				new string[] { PageParameters.ARTICLE_INSTANCE_CODE, model.DefaultInstance.Code });
 
@@ -32,7 +32,7 @@ WriteLiteral(" class=\"left\"");
 WriteLiteral(">\r\n        <a");
 
 WriteAttribute("href", " href=\"", "\"", new global::System.Tuple<string, object, bool>[]{
-new global::System.Tuple<string, object, bool>("", simpUrl, false)
+new global::System.Tuple<string, object, bool>("", defaultInstanceUrl, false)
 });
 
 WriteLiteral(">");
@@ -140,7 +140,7 @@ WriteLiteral(" class=\"title\"");
 WriteLiteral("><a");
 
 WriteAttribute("href", " href=\"", "\"", new global::System.Tuple<string, object, bool>[]{
-new global::System.Tuple<string, object, bool>("", simpUrl, false)
+new global::System.Tuple<string, object, bool>("", defaultInstanceUrl, false)
 });
 
 WriteLiteral(">");

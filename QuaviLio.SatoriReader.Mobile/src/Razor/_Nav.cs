@@ -321,14 +321,14 @@ WriteLiteral("\r\n        <div id=\"nav-mobile-audio-player-container\">");
                                                               
 				if (ViewData.ShouldShowAudioPlayer)
 				{
-					var viewData = new AudioControlsModel("audio-controls-mobile", false, ViewData.ShouldShowAudioSpeedControls, false);
+					var audioControlsModel = new AudioControlsModel("audio-controls-mobile", false, ViewData.ShouldShowAudioSpeedControls, false);
 
             
             #line default
             #line hidden
             
             #line 130 "D:\dev\sr3\org.quavilio.satorireader.mobile\1.0.588.beta\src\RazorTemplates\_Nav.cshtml"
-    				this.RenderPartial<_AudioControls, AudioControlsModel>(new _AudioControls(), viewData);
+    				this.RenderPartial<_AudioControls, AudioControlsModel>(new _AudioControls(), audioControlsModel);
 				}
 
             

@@ -45,7 +45,7 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                 return errorResult;
             }
 
-            var content = match.Groups[1].Value;
+            var code = match.Groups[1].Value;
             var operation = match.Groups[2].Value;
 
             WebApiResult result = null;
@@ -54,15 +54,15 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
             switch (verb.Trim().ToLowerInvariant())
             {
                 case "get":
-                    result = await this.GetAsync(content, operation);
+                    result = await this.GetAsync(code, operation);
                     break;
 
                 case "put":
-                    result = await this.PutAsync(content, operation, body);
+                    result = await this.PutAsync(code, operation, body);
                     break;
 
                 case "post":
-                    result = await this.PostAsync(content, operation, body);
+                    result = await this.PostAsync(code, operation, body);
                     break;
 
                 default:

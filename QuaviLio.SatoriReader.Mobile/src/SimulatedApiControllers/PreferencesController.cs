@@ -538,9 +538,9 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                     return await SetUserSettingAsync(UserSession.UserID, Preferences.DISCUSSION_ICON_SETTING, value.Trim(), "Successfully updated discussion icon setting.");
                 case CATEGORY_WELCOME_TOUR_CURRENT_STEP:
                     // The range is -1 through 99999. Because -1 is allowed, it can be stored.
-                    int currentStep = -1;
+                    int currentStep = Defaults.WELCOME_TOUR_NOT_STARTED_STEP_INDEX;
 
-                    if (!int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out currentStep) || currentStep < -1 || currentStep > 99999)
+                    if (!int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out currentStep) || currentStep < Defaults.WELCOME_TOUR_NOT_STARTED_STEP_INDEX || currentStep > 99999)
                     {
                         return invalidValueResult;
                     }
@@ -745,9 +745,9 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
 
                     string apiKey = source.apiKey;
                     int masteryLevel = source.filter;
-                    bool saveApiKey = source.name == IMPORT_SOURCE_WANIKANI;
+                    bool isWaniKaniSource = source.name == IMPORT_SOURCE_WANIKANI;
 
-                    if (saveApiKey)
+                    if (isWaniKaniSource)
                     {
                         // The key is saved before the level is checked, so a rejected level still
                         // leaves the new key stored.

@@ -179,8 +179,8 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                 // 20, and any take is capped at 100, so take=500 returns at most 100 cards. A take
                 // of 0 is passed through unchanged.
                 skip = Math.Max(0, skip);
-                take = take < 0 ? 20 : take;
-                take = Math.Min(take, 100);
+                take = take < 0 ? StudylistUtilities.DEFAULT_NUMBER_OF_CARDS_PER_BATCH : take;
+                take = Math.Min(take, StudylistUtilities.MAX_NUMBER_OF_CARDS_PER_BATCH);
 
                 var dataProvider = new StudylistUtilitiesDataProvider(DataStore.UserReviewCards.GetUserReviewCardCountAsync, DataStore.UserReviewCards.GetUserReviewCardsAsync, DataStore.UserSettings.GetUserPreferenceAsync);
                 var studylist = new StudylistUtilities(UserSession, dataProvider);
@@ -290,10 +290,9 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                 };
             }
 
-            var body = this.body;
             // Deserialization is outside the try block, so malformed JSON throws out of Post
             // instead of producing a failure result, and a null body yields null details.
-            AddUserReviewCardRequest details = JsonConvert.DeserializeObject<AddUserReviewCardRequest>(body);
+            AddUserReviewCardRequest details = JsonConvert.DeserializeObject<AddUserReviewCardRequest>(this.body);
 
             string context = null;
             try

@@ -49,10 +49,10 @@ namespace QuaviLio.SatoriReader.Mobile.SimulatedApiControllers
                     // Group 3 is whatever follows the first slash after "subscriptions". For
                     // "/api/subscriptions/monthly" it is "monthly"; for "/api/subscriptions" it is
                     // empty.
-                    var rRoute = new Regex(@"/api/subscriptions((/)(.*))?");
-                    var m1 = rRoute.Match(path);
+                    var routeRegex = new Regex(@"/api/subscriptions((/)(.*))?");
+                    var routeMatch = routeRegex.Match(path);
 
-                    var planID = m1.Groups[3].Value.Trim();
+                    var planID = routeMatch.Groups[3].Value.Trim();
                     // An empty or whitespace-only segment counts as no plan and leads to a
                     // restore, not to a purchase.
                     if (!string.IsNullOrEmpty(planID))
