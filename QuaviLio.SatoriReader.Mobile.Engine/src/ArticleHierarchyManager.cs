@@ -918,9 +918,9 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
             List<ArticleSet> articleSets = new List<ArticleSet>();
             List<ArticleInstance> articleInstances = new List<ArticleInstance>();
 
-            foreach (ArticleSeries studyCluster in series)
+            foreach (ArticleSeries individualSeries in series)
             {
-                foreach (ArticleSet articleSet in studyCluster.ArticleSets)
+                foreach (ArticleSet articleSet in individualSeries.ArticleSets)
                 {
                     articleSets.Add(articleSet);
 

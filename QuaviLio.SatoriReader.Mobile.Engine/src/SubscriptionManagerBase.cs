@@ -410,8 +410,8 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
 
     private async Task SetPurchasesAwaitingServerRegistrationAsync(List<InAppBillingPurchase> purchases)
     {
-      var serializedSettings = Newtonsoft.Json.JsonConvert.SerializeObject(purchases);
-      await datastore.SetValueAsync(PURCHASES_AWAITING_SERVER_REGISTRATION, serializedSettings);
+      var serializedPurchases = Newtonsoft.Json.JsonConvert.SerializeObject(purchases);
+      await datastore.SetValueAsync(PURCHASES_AWAITING_SERVER_REGISTRATION, serializedPurchases);
     }
   }
 }

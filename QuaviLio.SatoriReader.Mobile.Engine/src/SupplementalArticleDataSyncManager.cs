@@ -235,9 +235,9 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
 				{
 					var article = instance.Content.ToArticle();
 
-					foreach (var orphan in group)
+					foreach (var missingSentence in group)
 					{
-						var sentenceID = orphan.SentenceID;
+						var sentenceID = missingSentence.SentenceID;
 						var articleSentence = article.GetSentenceAsArticleSentence(sentenceID, false);
 						if (articleSentence == null)
 						{
@@ -350,13 +350,13 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
 			try
 			{
 				// This is a very time-consuming process, so only allow it every so many days.
-				var rejectionStr = await datastore.DeviceSettings.GetDevicePreferenceAsync(ORPHANED_ARTICLE_SENTENCES_WHEN_LAST_CLEANUP_ATTEMPTED_DEVICE_PREFERENCE_KEY, "");
+				var lastCleanupAttemptString = await datastore.DeviceSettings.GetDevicePreferenceAsync(ORPHANED_ARTICLE_SENTENCES_WHEN_LAST_CLEANUP_ATTEMPTED_DEVICE_PREFERENCE_KEY, "");
 				var when = DateTimeOffset.MinValue;
 				// An empty or unreadable value leaves MinValue, so the cleanup runs. Timestamps
 				// are written in "o" format and parsed invariantly, treating values without an
 				// offset as UTC.
-				if (DateTimeOffset.TryParse(rejectionStr, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal, out DateTimeOffset parsedRejection))
-					when = parsedRejection;
+				if (DateTimeOffset.TryParse(lastCleanupAttemptString, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AssumeUniversal, out DateTimeOffset parsedLastCleanupAttempt))
+					when = parsedLastCleanupAttempt;
 
 				// For example, with a last attempt on day 0, the next run is allowed from day 7
 				// onward.
@@ -398,8 +398,8 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
 			// The null user argument gathers contexts across all users. Sentences still needed by
 			// any account on the device are then kept.
 			var contextsInUserReviewCards = await datastore.UserReviewCards.GetDistinctUserReviewCardContextArticleSentencesAsync(null);
-			var cl = GetAudioCrossLinkedArticleSentences(contextsInUserReviewCards);
-			contextsInUserReviewCards.AddRange(cl);
+			var crossLinked = GetAudioCrossLinkedArticleSentences(contextsInUserReviewCards);
+			contextsInUserReviewCards.AddRange(crossLinked);
 
 			// Cache the needed IDs so that the link query below doesn't need to hit the database every time.
 			var neededById = new HashSet<string>();

@@ -558,9 +558,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
                     return null;
                 }
 
-                UserSession session = JsonConvert.DeserializeObject<UserSession>(savedSessionString);
-
-                return session;
+                return JsonConvert.DeserializeObject<UserSession>(savedSessionString);
             }
             catch
             {
@@ -613,9 +611,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine
                 token = this.CurrentUserSession?.Token;
             }
 
-            var url = GetSessionsApiEndpointUrl() + "/" + token;
-
-            return url;
+            return GetSessionsApiEndpointUrl() + "/" + token;
         }
 
         private string GetSessionsApiEndpointUrl()

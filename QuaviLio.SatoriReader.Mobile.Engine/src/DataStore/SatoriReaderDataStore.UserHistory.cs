@@ -117,7 +117,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 				string sql = "SELECT * ";
 				sql += "FROM UserArticleView ";
 				sql += "WHERE UserID = ? ";
-				if (readState != 0)
+				if (readState != ArticleReadState.Unspecified)
 				{
 					sql += $"AND ReadState = {(int)readState} ";
 				}
@@ -316,11 +316,11 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 			/// </summary>
 			class UserActivityScoreIncrementSyncItem : ReplicaSyncItem
 			{
-				SatoriReaderDataStore.SatoriReaderDataStoreUserHistory dataStoreUserSettings;
+				SatoriReaderDataStore.SatoriReaderDataStoreUserHistory dataStoreUserHistory;
 
 				public UserActivityScoreIncrementSyncItem(SatoriReaderDataStore.SatoriReaderDataStoreUserHistory dataStoreUserHistory)
 				{
-					this.dataStoreUserSettings = dataStoreUserHistory;
+					this.dataStoreUserHistory = dataStoreUserHistory;
 				}
 
 				public override string Name
@@ -368,11 +368,11 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
 			class UserActivityScoreSyncItem : ReplicaSyncItem
 			{
-				SatoriReaderDataStore.SatoriReaderDataStoreUserHistory dataStoreUserSettings;
+				SatoriReaderDataStore.SatoriReaderDataStoreUserHistory dataStoreUserHistory;
 
 				public UserActivityScoreSyncItem(SatoriReaderDataStore.SatoriReaderDataStoreUserHistory dataStoreUserHistory)
 				{
-					this.dataStoreUserSettings = dataStoreUserHistory;
+					this.dataStoreUserHistory = dataStoreUserHistory;
 				}
 
 				public override string Name
@@ -399,7 +399,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 							// Uses the same "yyyy-MM-dd" rule as the import; a bad date lands in
 							// the catch block and yields Error.
 							var d = DateTime.ParseExact(v.ActivityWhenLocal, "yyyy-MM-dd", System.Globalization.CultureInfo.InvariantCulture);
-							await dataStoreUserSettings.SetUserActivityScoreEntityAsync(change.UserID, d, v.Score);
+							await dataStoreUserHistory.SetUserActivityScoreEntityAsync(change.UserID, d, v.Score);
 
 							return DataSyncOperation.Update;
 						}
@@ -413,8 +413,8 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
 				public override async Task ImportAsync(IEnumerable<DataSyncChange> changes)
 				{
-					var views = changes.Select(c => (UserActivityScore)Deserialize(c.Payload));
-					await dataStoreUserSettings.ImportUserActivityScoresAsync(views);
+					var scores = changes.Select(c => (UserActivityScore)Deserialize(c.Payload));
+					await dataStoreUserHistory.ImportUserActivityScoresAsync(scores);
 				}
 
 				public override string GetRecordID(object item)
@@ -427,7 +427,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
 				public override async Task DeleteAllRecordsAsync(string userID)
 				{
-					await dataStoreUserSettings.DeleteAllUserActivityScoreData(userID);
+					await dataStoreUserHistory.DeleteAllUserActivityScoreData(userID);
 				}
 
 				public override object Deserialize(string serialized)
@@ -440,9 +440,9 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 			{
 				SatoriReaderDataStore.SatoriReaderDataStoreUserHistory dataStoreUserHistory;
 
-				public UserArticleStatusSyncItem(SatoriReaderDataStore.SatoriReaderDataStoreUserHistory dataStoreUserSettings)
+				public UserArticleStatusSyncItem(SatoriReaderDataStore.SatoriReaderDataStoreUserHistory dataStoreUserHistory)
 				{
-					this.dataStoreUserHistory = dataStoreUserSettings;
+					this.dataStoreUserHistory = dataStoreUserHistory;
 				}
 
 				public override string Name
@@ -508,11 +508,11 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
 			class UserArticleViewSyncItem : ReplicaSyncItem
 			{
-				SatoriReaderDataStore.SatoriReaderDataStoreUserHistory dataStoreUserSettings;
+				SatoriReaderDataStore.SatoriReaderDataStoreUserHistory dataStoreUserHistory;
 
 				public UserArticleViewSyncItem(SatoriReaderDataStore.SatoriReaderDataStoreUserHistory dataStoreUserHistory)
 				{
-					this.dataStoreUserSettings = dataStoreUserHistory;
+					this.dataStoreUserHistory = dataStoreUserHistory;
 				}
 
 				public override string Name
@@ -535,7 +535,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 						if (change.Operation == DataSyncOperation.Create ||
 							change.Operation == DataSyncOperation.Update)
 						{
-							await dataStoreUserSettings.AddUserArticleViewEntityAsync(change.UserID, v.Code, v.WhenViewed, v.ReadState);
+							await dataStoreUserHistory.AddUserArticleViewEntityAsync(change.UserID, v.Code, v.WhenViewed, v.ReadState);
 							return DataSyncOperation.Create;
 						}
 					}
@@ -549,7 +549,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 				public override async Task ImportAsync(IEnumerable<DataSyncChange> changes)
 				{
 					var views = changes.Select(c => (UserArticleView)Deserialize(c.Payload));
-					await dataStoreUserSettings.ImportUserArticleViewsAsync(views);
+					await dataStoreUserHistory.ImportUserArticleViewsAsync(views);
 				}
 
 				public override string GetRecordID(object item)
@@ -560,7 +560,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
 				public override async Task DeleteAllRecordsAsync(string userID)
 				{
-                    await dataStoreUserSettings.DeleteAllUserArticleViewData(userID);
+                    await dataStoreUserHistory.DeleteAllUserArticleViewData(userID);
 				}
 
 				public override object Deserialize(string serialized)

@@ -122,7 +122,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                 // The defaults are formatted with the invariant culture, and the easy bonus with
                 // one decimal. This lets them go through the same invariant parse below as a
                 // stored user value.
-                var localTimeZoneID = this.datastore.UserSettings.GetUserPreferenceAsync(userID, Preferences.LOCAL_TIMEZONE_ID_SETTING, Defaults.LOCAL_TIMEZONE_ID_SETTING).ConfigureAwait(false);
+                var localTimeZoneIDTask = this.datastore.UserSettings.GetUserPreferenceAsync(userID, Preferences.LOCAL_TIMEZONE_ID_SETTING, Defaults.LOCAL_TIMEZONE_ID_SETTING).ConfigureAwait(false);
                 var secondIntervalTask = this.datastore.UserSettings.GetUserPreferenceAsync(userID, Preferences.SECOND_INTERVAL_SETTING, Defaults.SECOND_INTERVAL_SETTING.ToString(CultureInfo.InvariantCulture)).ConfigureAwait(false);
                 var easyBonusFactorTask = this.datastore.UserSettings.GetUserPreferenceAsync(userID, Preferences.EASY_BONUS_FACTOR_SETTING, Defaults.EASY_BONUS_FACTOR_SETTING.ToString("F1", CultureInfo.InvariantCulture)).ConfigureAwait(false);
 
@@ -131,7 +131,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
                 // The three preference reads and the statistics read were all started above and
                 // are awaited only here, so they run concurrently.
-                var timeZoneID = await localTimeZoneID;
+                var timeZoneID = await localTimeZoneIDTask;
                 var stats = await statsTask;
                 var secondIntervalUserSetting = await secondIntervalTask;
                 var easyBonusFactorUserSetting = await easyBonusFactorTask;
@@ -141,7 +141,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                 double.TryParse(easyBonusFactorUserSetting, NumberStyles.Number, CultureInfo.InvariantCulture, out easyBonusFactor);
 
                 // Do calculation
-                var totalCorrect = q >= 3 ? stats.ConsecutiveCorrect + 1 : 0;
+                var newConsecutiveCorrect = q >= 3 ? stats.ConsecutiveCorrect + 1 : 0;
                 // Only one of the two totals changes per answer, so correct plus incorrect always
                 // grows by exactly one.
                 var newTotalCorrect = q >= 3 ? stats.TotalCorrect + 1 : stats.TotalCorrect;
@@ -151,15 +151,15 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                 var newEF = SpacedRepetitionUtilities.GetNewEasinessFactor(stats.EF, q);
                 // The streak value is passed as the repetition count, so a failed answer restarts
                 // the schedule from the beginning.
-                var interval = SpacedRepetitionUtilities.GetNextInterval(totalCorrect, newEF, q, secondInterval, easyBonusFactor);
-                var localTime = DateTimeOffset.UtcNow;
+                var interval = SpacedRepetitionUtilities.GetNextInterval(newConsecutiveCorrect, newEF, q, secondInterval, easyBonusFactor);
+                var now = DateTimeOffset.UtcNow;
                 // The due date is computed in the user's time zone so that due days match the
                 // user's local calendar.
                 var nextDue = SpacedRepetitionUtilities.GetNextDueDate(interval, timeZoneID);
 
                 // The saved entity is kept so that the sync notice carries the values actually
                 // written.
-                var newStats = await this.AddOrUpdateUserReviewCardStatisticsEntityAsync(key, cardID, newTotalCorrect, newTotalIncorrect, totalCorrect, newEF, q, localTime, nextDue);
+                var newStats = await this.AddOrUpdateUserReviewCardStatisticsEntityAsync(key, cardID, newTotalCorrect, newTotalIncorrect, newConsecutiveCorrect, newEF, q, now, nextDue);
 
                 // Notify the user action to the data sync framework
                 await this.datastore.syncItemProvider.GetSyncItem<UserReviewCardStatistics>()
@@ -298,9 +298,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
             private async Task<UserReviewCardEntity> GetUserReviewCardEntityAsync(UserReviewCardUserSetKey key, string cardID)
             {
-                var resultRaw = await this.datastore.GetFirstOrDefaultAsync<UserReviewCardEntity>(i => i.UserSetKey == key.UserSetKey && i.CardID == cardID);
-
-                return resultRaw;
+                return await this.datastore.GetFirstOrDefaultAsync<UserReviewCardEntity>(i => i.UserSetKey == key.UserSetKey && i.CardID == cardID);
             }
 
             private async Task<List<UserReviewCardEntity>> GetUserReviewCardEntitiesAsync(UserReviewCardUserSetKey key)
@@ -340,13 +338,13 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
                 foreach (var context in cleanContexts)
                 {
-                    var article = await this.datastore.ArticleData.GetArticleSentenceAsync(context.ArticleCode, context.SentenceID);
+                    var sentence = await this.datastore.ArticleData.GetArticleSentenceAsync(context.ArticleCode, context.SentenceID);
 
                     // Sentences missing from the local article data are skipped rather than added
                     // as null.
-                    if (article != null)
+                    if (sentence != null)
                     {
-                        sentences.Add(article);
+                        sentences.Add(sentence);
                     }
                 }
 
@@ -375,9 +373,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
             private async Task<UserReviewCardStatisticsEntity> GetUserReviewCardStatisticsEntityAsync(UserReviewCardUserSetKey key, string cardID)
             {
-                var resultRaw = await this.datastore.GetFirstOrDefaultAsync<UserReviewCardStatisticsEntity>(i => i.UserSetKey == key.UserSetKey && i.CardID == cardID);
-
-                return resultRaw;
+                return await this.datastore.GetFirstOrDefaultAsync<UserReviewCardStatisticsEntity>(i => i.UserSetKey == key.UserSetKey && i.CardID == cardID);
             }
 
             private async Task<List<UserReviewCardStatisticsEntity>> GetUserReviewCardStatisticsEntitiesAsync(UserReviewCardUserSetKey key)

@@ -49,11 +49,11 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                     {
                         if (change.Operation == DataSyncOperation.Create)
                         {
-                            var cardsFromServer = await dataStoreUserReviewCards.GetUserReviewCardEntityAsync(key, upstream.CardID);
+                            var existingCard = await dataStoreUserReviewCards.GetUserReviewCardEntityAsync(key, upstream.CardID);
                             // A card with this ID already exists locally, so the insert is
                             // reported as failed instead of creating a second row for the same
                             // card.
-                            if (cardsFromServer != null)
+                            if (existingCard != null)
                             {
                                 return DataSyncOperation.Error;
                             }

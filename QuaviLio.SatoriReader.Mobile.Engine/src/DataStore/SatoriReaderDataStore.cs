@@ -434,8 +434,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
             {
                 // DateTime.Today is local midnight, which matches the local-date keys used for
                 // stored scores.
-                var Today = DateTime.Today;
-                await IncrementUserActivityScoreAsync(userID, Today, amount);
+                await IncrementUserActivityScoreAsync(userID, DateTime.Today, amount);
             }
 
             public async Task IncrementUserActivityScoreAsync(string userID, DateTime activityWhenLocal, double amount)

@@ -248,10 +248,10 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
                 public override string GetRecordID(object item)
                 {
-                    var koreBookmark = (UserArticleInstanceBookmark)item;
+                    var bookmark = (UserArticleInstanceBookmark)item;
                     // One record per user and article, the same pair the prune uses. For example,
                     // user "u1" and article "a9" give "UserArticleInstanceBookmark_u1_a9".
-                    return $"UserArticleInstanceBookmark_{koreBookmark.UserID}_{koreBookmark.ArticleCode}";
+                    return $"UserArticleInstanceBookmark_{bookmark.UserID}_{bookmark.ArticleCode}";
                 }
 
                 public override async Task DeleteAllRecordsAsync(string userID)
@@ -312,10 +312,10 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
                 public override string GetRecordID(object item)
                 {
-                    var koreBookmark = (UserCustomKnownKanji)item;
+                    var knownKanji = (UserCustomKnownKanji)item;
                     // The ID carries only the user, so each user has a single custom known kanji
                     // record.
-                    return $"UserCustomKnownKanji_{koreBookmark.UserID}";
+                    return $"UserCustomKnownKanji_{knownKanji.UserID}";
                 }
 
                 public override async Task DeleteAllRecordsAsync(string userID)
@@ -381,10 +381,10 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
                 public override string GetRecordID(object item)
                 {
-                    var koreFavorites = (UserFavoriteSeries)item;
+                    var favorite = (UserFavoriteSeries)item;
                     // One record per user and series. For example, "u1" and "s3" give
                     // "UserFavoriteSeries_u1_s3".
-                    return $"UserFavoriteSeries_{koreFavorites.UserID}_{koreFavorites.SeriesCode}";
+                    return $"UserFavoriteSeries_{favorite.UserID}_{favorite.SeriesCode}";
                 }
 
                 public override async Task DeleteAllRecordsAsync(string userID)
@@ -436,17 +436,17 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
 
                 public override async Task ImportAsync(IEnumerable<DataSyncChange> changes)
                 {
-                    var theming = changes.Select(c => (UserPreference)Deserialize(c.Payload));
-                    await dataStoreUserSettings.ImportUserPreferencesAsync(theming);
+                    var preferences = changes.Select(c => (UserPreference)Deserialize(c.Payload));
+                    await dataStoreUserSettings.ImportUserPreferencesAsync(preferences);
                 }
 
                 public override string GetRecordID(object item)
                 {
-                    var koreFavorites = (UserPreference)item;
+                    var preference = (UserPreference)item;
                     // One record per user and preference name, so a later value for the same name
                     // replaces the earlier one. For example, "u1" and "theme" give
                     // "UserPreference_u1_theme".
-                    return $"UserPreference_{koreFavorites.UserID}_{koreFavorites.PreferenceName}";
+                    return $"UserPreference_{preference.UserID}_{preference.PreferenceName}";
                 }
 
                 public override async Task DeleteAllRecordsAsync(string userID)

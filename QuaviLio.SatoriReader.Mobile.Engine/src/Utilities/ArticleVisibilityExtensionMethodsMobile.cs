@@ -144,8 +144,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.Utilities
       // Otherwise, take the first visible instance of the set in order
       var visibleInstances = instance.ArticleSet.Instances.OrderBy(i => i.Order).Where(i => i.IsVisibleForUser(session));
 
-      var nearestInstance = visibleInstances.FirstOrDefault();
-      return nearestInstance;
+      return visibleInstances.FirstOrDefault();
     }
 
     public static bool AudioIsDownloadableForUser(this ArticleInstance instance, UserSession session)

@@ -88,7 +88,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.Utilities
                 return currentEasinessFactor;
             }
 
-            double newEasinessFactor = (double)(currentEasinessFactor + (0.1 - (5 - q) * (0.08 + (5 - q) * 0.02)));
+            double newEasinessFactor = currentEasinessFactor + (0.1 - (5 - q) * (0.08 + (5 - q) * 0.02));
 
             if (newEasinessFactor < (1.3))
             {
@@ -96,7 +96,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.Utilities
             }
             if (newEasinessFactor > (2.5))
             {
-                newEasinessFactor = (double)2.5;
+                newEasinessFactor = 2.5;
             }
 
             return newEasinessFactor;

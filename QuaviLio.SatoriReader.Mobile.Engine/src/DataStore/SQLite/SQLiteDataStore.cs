@@ -137,9 +137,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore.SQLite
         protected async Task<IEnumerable<T>> GetAllFromQueryAsync<T>(string query, params object[] args)
             where T : SQLiteEntity, new()
         {
-            var results = await this.connection.QueryAsync<T>(query, args);;
-
-            return results;
+            return await this.connection.QueryAsync<T>(query, args);
         }
 
         /// <summary>
@@ -293,9 +291,7 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore.SQLite
         private AsyncTableQuery<T> PrepareTableQuery<T>(Expression<Func<T, bool>> predicate)
               where T : new()
         {
-            var tableQuery = this.connection.Table<T>().Where(predicate);
-
-            return tableQuery;
+            return this.connection.Table<T>().Where(predicate);
         }
     }
 }
