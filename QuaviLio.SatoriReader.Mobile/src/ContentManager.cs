@@ -224,23 +224,7 @@ namespace QuaviLio.SatoriReader.Mobile
                     await engine.Logger.LogErrorAsync(ex, COMPONENT_NAME, "Could not render page.");
                 }
 
-                // Fresh instances are built here so the error page does not depend on anything the
-                // failed prerender left behind.
-                var errorModel = new ErrorInvalidPageViewModel(this.engine);
-                var errorLayout = new _Layout();
-                var errorBody = new ErrorInvalidPage();
-                errorLayout.SetModel(errorModel);
-                errorBody.SetModel(errorModel);
-                var errorHtml = errorBody.GenerateStringFromLayout(errorLayout);
-
-                // Parameters and ExternalUrl stay null on the error result, and
-                // currentPageViewModel keeps whatever page last rendered successfully.
-                return (new ContentRenderResult()
-                {
-                    Html = errorHtml,
-                    ShouldRenderModally = false,
-                    PageIdentifier = PageIdentifier.ErrorInvalid
-                });
+                return RenderErrorInvalidPage();
             }
             finally
             {
@@ -255,14 +239,25 @@ namespace QuaviLio.SatoriReader.Mobile
         private async Task<ContentRenderResult> RenderPrerenderFailureAsync(Exception ex)
         {
             await engine.Logger.LogErrorAsync(ex, COMPONENT_NAME, "Could not render page.");
+            return RenderErrorInvalidPage();
+        }
+
+        private ContentRenderResult RenderErrorInvalidPage()
+        {
+            // Fresh instances are built here so the error page does not depend on anything the
+            // failed prerender left behind.
             var errorModel = new ErrorInvalidPageViewModel(this.engine);
             var errorLayout = new _Layout();
             var errorBody = new ErrorInvalidPage();
             errorLayout.SetModel(errorModel);
             errorBody.SetModel(errorModel);
+            var errorHtml = errorBody.GenerateStringFromLayout(errorLayout);
+
+            // Parameters and ExternalUrl stay null on the error result, and
+            // currentPageViewModel keeps whatever page last rendered successfully.
             return (new ContentRenderResult()
             {
-                Html = errorBody.GenerateStringFromLayout(errorLayout),
+                Html = errorHtml,
                 ShouldRenderModally = false,
                 PageIdentifier = PageIdentifier.ErrorInvalid
             });

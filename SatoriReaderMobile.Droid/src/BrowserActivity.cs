@@ -260,7 +260,7 @@ namespace SatoriReaderMobile.Droid
 
             if (navigationManager.CanGoBack)
             {
-                if (lastNavigationStarted.Add(TimeSpan.FromMilliseconds(500)) > DateTimeOffset.UtcNow)
+                if (NavigationStartedTooRecently())
                 {
                     return;
                 }
@@ -487,12 +487,20 @@ namespace SatoriReaderMobile.Droid
             }
         }
 
+        /// <summary>
+        /// A navigation within half a second of the last one is dropped, as a double press would be.
+        /// </summary>
+        private bool NavigationStartedTooRecently()
+        {
+            return lastNavigationStarted.Add(TimeSpan.FromMilliseconds(500)) > DateTimeOffset.UtcNow;
+        }
+
         private async Task NavigateAsync(ContentPrerenderResult prerendered, bool animate, bool suppressHistoryItemCreation)
         {
             ThreadReporter.DebugBreakIfNotMainThread("NavigateAsync");
 
             // hack to prevent an exception when the user presses the back button too quickly
-            if (lastNavigationStarted.Add(TimeSpan.FromMilliseconds(500)) > DateTimeOffset.UtcNow)
+            if (NavigationStartedTooRecently())
             {
                 System.Console.WriteLine("Last navigation started too recently.");
                 return;
