@@ -48,6 +48,14 @@ namespace QuaviLio.Tests.Jobs
                 Assert.True((bool)context.audio.isAccessibleForUser && (bool)context.audio.isAvailableLocally);
             }
             Assert.Equal("[{\"entryId\":\"kasa\",\"senseId\":\"kasa-1\",\"sentenceIds\":[\"s2\"]}]", (string)(await CatalogueTests.ApiAsync("get", "articles/hibi-1-a/existing-studylist-item-references")).result);
+
+            // A one-way directions preference makes only the card of that direction.
+            foreach (var (directions, entryID, cardType) in new[] { ("JapaneseToEnglishOnly", "ame", "JE"), ("EnglishToJapaneseOnly", "asa", "EJ") })
+            {
+                Assert.True((bool)(await CatalogueTests.ApiAsync("put", "preferences/user-review-card-creation-directions/" + directions)).success);
+                await AddCardAsync(entryID, entryID, "s1");
+                Assert.Equal(cardType, (string)Assert.Single(await ListAsync("pending?skip=0&take=20"), c => (string)c.senseId == entryID + "-1").cardType);
+            }
         }
 
         [Fact]

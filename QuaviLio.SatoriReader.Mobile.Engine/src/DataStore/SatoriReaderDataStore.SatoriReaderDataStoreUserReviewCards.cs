@@ -114,11 +114,11 @@ namespace QuaviLio.SatoriReader.Mobile.Engine.DataStore
                 }
                 else if (directions == UserReviewCardCreationDirections.JapaneseToEnglishOnly)
                 {
-                    cardTypes = new string[] { "EJ" };
+                    cardTypes = new string[] { "JE" };
                 }
                 else if (directions == UserReviewCardCreationDirections.EnglishToJapaneseOnly)
                 {
-                    cardTypes = new string[] { "JE" };
+                    cardTypes = new string[] { "EJ" };
                 }
 
                 List<Task<UserReviewCardEntity>> newlyCreatedCardTasks = new List<Task<UserReviewCardEntity>>();
