@@ -334,15 +334,15 @@ namespace QuaviLio.SatoriReader.Mobile
                     break;
 
                 case PageIdentifier.DiscussionExternal:
-                    var discussionExternalTopicName = parameters.ContainsKey(PageParameters.DISCUSSION_TOPIC_NAME) ? parameters[PageParameters.DISCUSSION_TOPIC_NAME] : null;
+                    var discussionExternalTopicName = parameters != null && parameters.ContainsKey(PageParameters.DISCUSSION_TOPIC_NAME) ? parameters[PageParameters.DISCUSSION_TOPIC_NAME] : null;
                     model = new DiscussionExternalPageViewModel(this.engine, discussionExternalTopicName);
                     layout = new _Layout();
                     body = new DiscussionExternal();
                     break;
 
                 case PageIdentifier.DiscussionSpecial:
-                    var discussionTopicName = parameters.ContainsKey(PageParameters.DISCUSSION_TOPIC_NAME) ? parameters[PageParameters.DISCUSSION_TOPIC_NAME] : null;
-                    var discussionSpecialHighlightedCommentId = parameters.ContainsKey(PageParameters.DISCUSSION_HIGHLIGHTED_COMMENT_ID) ? parameters[PageParameters.DISCUSSION_HIGHLIGHTED_COMMENT_ID] : null;
+                    var discussionTopicName = parameters != null && parameters.ContainsKey(PageParameters.DISCUSSION_TOPIC_NAME) ? parameters[PageParameters.DISCUSSION_TOPIC_NAME] : null;
+                    var discussionSpecialHighlightedCommentId = parameters != null && parameters.ContainsKey(PageParameters.DISCUSSION_HIGHLIGHTED_COMMENT_ID) ? parameters[PageParameters.DISCUSSION_HIGHLIGHTED_COMMENT_ID] : null;
                     model = new DiscussionSpecialPageViewModel(this.engine, discussionTopicName, discussionSpecialHighlightedCommentId);
                     layout = new _Layout();
                     body = new DiscussionSpecial();

@@ -166,6 +166,12 @@ namespace QuaviLio.Tests.Jobs
             BrowserActivityTests.WaitFor(() => Device.StartedActivities.Count > started && Device.StartedActivities.Last().Action == Intent.ActionView);
             Assert.Equal(this.server.BaseUrl + "/discussion/mobile/hibi-1-a?token=" + token, Device.StartedActivities.Last().Data.ToString());
 
+            // Both topic pages open when asked for with no parameters at all.
+            foreach (var page in new[] { PageIdentifier.DiscussionExternal, PageIdentifier.DiscussionSpecial })
+            {
+                Assert.Equal(page, (await application.Content.RenderWebContent(page)).PageIdentifier);
+            }
+
             // Without the server the topic's page says it could not load the discussion.
             Environment.SetEnvironmentVariable("SATORI_SERVER_URL_PREFIX", "http://127.0.0.1:1");
             try
